@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DayEvent;
 using System.Linq;
 using SimpleJSON;
 
-using Ads;
 
 using UnityEngine.UI;
 
