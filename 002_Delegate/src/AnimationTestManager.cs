@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SpriteType = AniSceneSpriteData.SpriteType;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -18,13 +18,12 @@ public class ApplicationLifeCycleManager : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		// Runs every physics step: the receive thread is stopped when unbound and started once
-		// when bound.
+		// Runs every physics step: the receive thread is let go when unbound (its loop ends once
+		// binding is false) and started once when bound.
 		if (SocketManger.binding == false)
 		{
 			if (receiveThread != null)
 			{
-				receiveThread.Abort();
 				receiveThread = null;
 			}
 		}
@@ -245,8 +244,6 @@ public class ApplicationLifeCycleManager : MonoBehaviour
 
 		// Clearing binding first lets the worker loops exit before the socket is unbound.
 		SocketManger.binding = false;
-		if (receiveThread != null)
-			receiveThread.Abort();
 
 		SocketManger.Unbind();
 

@@ -200,7 +200,7 @@ public partial class LoginManager : MonoBehaviour
     /// </summary>
     /// <param name="statusCode"></param>
     /// <param name="jsonString"></param>
-    private void IsJoinMemberCallback(int statusCode, string jsonString)
+    public void IsJoinMemberCallback(int statusCode, string jsonString)
     {
         if (statusCode != 0)
         {

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Reflection;
 using System;
 using RUDP;
-using KU.Manager;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using System.Threading;
@@ -53,7 +52,7 @@ public class UdpNetworkManager
 	/// </summary>
 	public UdpNetworkManager ()
 	{
-        // Bind overwrites ip and port before any connection is made.
+        // Bind replaces these with GameSetting's relay host and port before any connection is made.
         ip = VersionsDataManager.GetInstance().RelayServerIP;
         port = VersionsDataManager.GetInstance().RelayServerPort;
 		binding = false;
@@ -83,10 +82,9 @@ public class UdpNetworkManager
 	public void Bind() {
 		// Repeated calls do nothing until Unbind clears binding.
 		if (!binding) {
-			string tcpnb = "tcpnb.obrolix.example";
-			ip = "203.0.113.10";
-			port = 680;
-			IPAddress tcpnbIPNB = Dns.GetHostAddresses(tcpnb)[0];
+			ip = ISingleton<GameSetting>.Instance.relayHost;
+			port = ISingleton<GameSetting>.Instance.relayPort;
+			IPAddress tcpnbIPNB = Dns.GetHostAddresses(ip)[0];
 			IPEndPoint forUDPip = new IPEndPoint(tcpnbIPNB, port);
 			udpSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
@@ -454,10 +452,12 @@ public class UdpNetworkManager
 	{
 		UIUtil.RemovePopup();
 		Type type = GetType();
-		MethodInfo info = type.GetMethod("LoopSendPacket", new Type[]{typeof(MonoBehaviour), currentLoopType, typeof(float), typeof(Transform), typeof(DisconnectCallback)});
+		MethodInfo info = type.GetMethod("LoopSendPacket", new Type[]{typeof(MonoBehaviour), Type.MakeGenericMethodParameter(0), typeof(float), typeof(Transform), typeof(DisconnectCallback)});
 		MethodInfo result = info.MakeGenericMethod(new Type[]{currentLoopType});
 		object[] args = new object[]{currentUnityClass, currentLoopPacket, currentLoopSec, currentTransform, disconnect};
-		result.Invoke(null, args);
+		// The unanswered loop left loopSended set, which would only add sends to a finished loop.
+		loopSended = false;
+		result.Invoke(this, args);
 	}
 
 	public void LoopSendErrorNoCallback()

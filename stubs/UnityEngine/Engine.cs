@@ -279,7 +279,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A component was added: blanks for its fields on a blank object, then Awake.</summary>
+		/// <summary>A component was added: Awake now, or after the scene being built is complete.</summary>
 		internal static void Added(Component c)
 		{
 			GameObject go = c.gameObject;
@@ -287,10 +287,6 @@ namespace UnityEngine
 			{
 				held.Add(c);
 				return;
-			}
-			if (go.blank)
-			{
-				FillBlanks(c);
 			}
 			if (!go.template && go.activeInHierarchy)
 			{
@@ -450,7 +446,7 @@ namespace UnityEngine
 					{
 						if (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || t.Assembly == typeof(Engine).Assembly && !f.Name.Contains("awoken") && !f.Name.Contains("started"))
 						{
-							f.SetValue(cc, f.GetValue(c));
+							f.SetValue(cc, CopyValue(f.GetValue(c)));
 						}
 					}
 				}
@@ -466,6 +462,20 @@ namespace UnityEngine
 				CloneTree(child.gameObject, copy.transform, map, made);
 			}
 			return copy;
+		}
+
+		/// <summary>A serialized list or array is copied, not shared, as Unity copies it.</summary>
+		private static object CopyValue(object value)
+		{
+			if (value is Array)
+			{
+				return ((Array)value).Clone();
+			}
+			if (value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+			{
+				return Activator.CreateInstance(value.GetType(), value);
+			}
+			return value;
 		}
 
 		internal static void DestroyLater(Object obj)
@@ -608,6 +618,10 @@ namespace UnityEngine
 			if (prefabSetups.TryGetValue(path, out setup))
 			{
 				setup(template);
+				foreach (Component c in template.ComponentsSnapshot())
+				{
+					FillBlanks(c);
+				}
 			}
 			return template;
 		}

@@ -1,0 +1,36 @@
+/// <summary>
+/// The animation scenes of a match. DataLoadManager loads one scene file named after each value,
+/// casting 0 upward, so the values run 0 to N-1 with no gaps; SCENE_ATT_A is 0, the name
+/// AniSceneManager.SplitData starts from.
+/// </summary>
+public enum AniSceneNameType
+{
+	SCENE_ATT_A,
+	SCENE_ATT_B,
+	SCENE_ATT_C,
+	SCENE_ATT_D,
+	SCENE_DEF_A,
+	SCENE_DEF_B,
+	SCENE_DEF_C,
+	SCENE_DEF_D,
+	SCENE_START,
+	SCENE_ATTACK_BEGIN,
+	SCENE_RESULT_TRANSITION,
+	SCENE_PIT,
+	SCENE_PRE_BAT,
+	SCENE_BAT,
+	SCENE_BAT_FLY,
+	SCENE_SWING,
+	SCENE_RESULT_ONE_HIT,
+	SCENE_RESULT_TWO_HIT,
+	SCENE_RESULT_THREE_HIT,
+	SCENE_RESULT_ONE_HR,
+	SCENE_RESULT_TWO_HR,
+	SCENE_RESULT_THREE_HR,
+	SCENE_RESULT_ONE_HR_ONE_HIT,
+	SCENE_RESULT_ONE_HR_TWO_HIT,
+	SCENE_RESULT_THREE_OUT_NORMAL,
+	SCENE_RESULT_THREE_OUT_SWING,
+	SCENE_RESULT_THREE_OUT_BROKEN_BAT,
+	SCENE_RESULT_TIME_OVER,
+}

@@ -1,0 +1,25 @@
+/// <summary>
+/// The moments a coach speaks; the names are the first column of the coaching tables.
+/// </summary>
+public enum CoachingType
+{
+	TIME_WARNING,
+	OPPOSITE_SET_NUM_SPEEDILY,
+	OPPOSITE_USE_ITEM_TWO_SECOND_LATER,
+	OPPOSITE_USE_ITEM_IN_LAST_SECOND,
+	OPPOSITE_USE_ITEM,
+	MOTTO,
+	MY_THREE_HR,
+	ONE_HR_UPPER,
+	TWO_HR_UPPER,
+	ONE_HR_LOWER,
+	TWO_HR_LOWER,
+	ONE_HIT_UPPER,
+	TWO_HIT_UPPER,
+	ONE_HIT_LOWER,
+	TWO_HIT_LOWER,
+	MY_ONE_HR_ONE_HIT,
+	OPPOSITE_ONE_HR_ONE_HIT,
+	MY_THREE_HIT,
+	OPPOSITE_THREE_HIT,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Bounds of the gacha table: its rows are GotchaType 1 up to MAX - 1.
+/// </summary>
+public enum Gotcha
+{
+	MAX = (int)GotchaType.ONE_TWO_THREE + 1,
+}
