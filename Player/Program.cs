@@ -212,6 +212,11 @@ public static class Program
 			{
 				text.Append("  (disabled)");
 			}
+			WebViewObject web = Get<WebViewObject>(go);
+			if (web != null && web.Visible)
+			{
+				text.Append("  webview " + web.Url);
+			}
 			foreach (string drawn in GUI.DrawnBy(go))
 			{
 				text.Append("  gui \"" + drawn + "\"");

@@ -1,7 +1,8 @@
 // Stand-in for the game's web server: answers each path WebNetworkUtil.requestWithString posts
-// ({"code":..,"data":..}) in the shape the client's callback reads (numbers as in
-// notes/NUMBERS.md). Tables come from data/*.json; players, mail, coupons and match results live in
-// memory while it runs. Codes: 0 ok, 1 bad request (unknown player, product, mail, room...),
+// ({"code":..,"data":..}) in the shape the client's callback reads, with the numbers of the game's
+// enums. Tables come from data/*.json; players, mail, coupons and match results live in memory while
+// it runs. data/manager.json is empty: the client writes each manager row into its hidden character
+// table, which ships empty, so any row would stop the login (CharacterLoadManager.SetJsonString). Codes: 0 ok, 1 bad request (unknown player, product, mail, room...),
 // 17 not enough cash, 18 not enough coins, 19 no play ball, 20 no such email id, 21 wrong password,
 // 30 gift ball already sent today, 34 bad coupon, 35 used coupon, 36 expired coupon.
 // Gacha and coupon prizes: ReferenceIndex/PresentValue >= 1000 is an item (1000+type); a gacha
@@ -730,7 +731,7 @@ namespace GameServer
 			}
 			else
 			{
-				if (p.Emblem == 0 || p.Emblem != index || Seconds(p.EmblemEnd) > 5)
+				if (p.Emblem != index || Seconds(p.EmblemEnd) > 5)
 				{
 					return Fail(BAD_REQUEST);
 				}

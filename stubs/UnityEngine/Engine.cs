@@ -102,6 +102,10 @@ namespace UnityEngine
 				foreach (GameObject go in objects)
 				{
 					go.destroyed = true;
+					foreach (Component c in go.components)
+					{
+						c.destroyed = true;
+					}
 				}
 				objects.Clear();
 				scenes.Clear();

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Xunit;
+
+public class PlayerStartTests
+{
+	[Fact]
+	public void TheFirstSceneStartsItsManagersAndShowsTheLoginScreen()
+	{
+		TestWorld.Begin();
+		Assert.Equal("login_scene", Application.loadedLevelName);
+		Engine.Frame();
+
+		// Awake made the data manager; Start sent the version check, whose answer shows the guest button.
+		Assert.NotNull(GameObject.FindGameObjectWithTag("DLM"));
+		TestWorld.RunUntil(() => TestWorld.Shows("objGuestBtn"));
+		string screen = Program.Show(string.Empty);
+		Assert.Contains("objGuestBtn", screen);
+		Assert.Contains("webview ", screen);
+	}
+}

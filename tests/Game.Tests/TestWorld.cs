@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// The game as the Player joins it, for the job tests: the Player's scene data, the engine's
+/// frames without the real-time pause, and one server stand-in for the whole run (the game keeps
+/// its server address in a static field, so every test talks to the same server).
+/// </summary>
+public static class TestWorld
+{
+	public static readonly GameServer.Server Server = GameServer.Server.Start(0, 0, Path.Combine(AppContext.BaseDirectory, "data"));
+
+	/// <summary>
+	/// A new world: engine reset, a fresh data folder (no saved player) unless one is given, the
+	/// Player's scenes registered and the first one loaded.
+	/// </summary>
+	public static string Begin(string scene = SceneData.FirstScene, string dataFolder = null)
+	{
+		Engine.Reset();
+		Engine.RealTime = false;
+		string data = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = Path.Combine(data, "persistent");
+		Application.temporaryCachePath = Path.Combine(data, "cache");
+		Application.streamingAssetsPath = Path.Combine(data, "StreamingAssets");
+		Directory.CreateDirectory(Application.temporaryCachePath);
+		WebNetworkUtil.liveServerUrl = "http://127.0.0.1:" + Server.WebPort + "/";
+		SceneData.Register("http://127.0.0.1:" + Server.WebPort, "127.0.0.1", Server.RelayPort);
+		Engine.LoadFirstScene(scene);
+		return data;
+	}
+
+	/// <summary>Runs frames until the condition holds (requests take real time), failing after a while.</summary>
+	public static void RunUntil(Func<bool> condition, float seconds = 10f)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (!condition())
+		{
+			if (watch.Elapsed.TotalSeconds > seconds)
+			{
+				throw new TimeoutException("the game did not get there; it shows:\n" + Program.Show(string.Empty));
+			}
+			Engine.Frame();
+			Thread.Sleep(1);
+		}
+	}
+
+	/// <summary>A typed line, as the Player takes it.</summary>
+	public static void Type(string line)
+	{
+		Program.Run(line);
+	}
+
+	public static bool Shows(string path)
+	{
+		return Program.Find(path) != null;
+	}
+}
