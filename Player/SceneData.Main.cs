@@ -7,9 +7,11 @@ public static partial class SceneData
 	{
 		Engine.RegisterScene("main_scene", () =>
 		{
-			Manager("GM", typeof(MainMenuManager));
+			MainMenuManager menu = Manager("GM", typeof(MainMenuManager)).GetComponent<MainMenuManager>();
 			new GameObject("TimeStampManager").AddComponent<TimeStampManager>();
 			Engine.MakeBlank("UICamera").tag = "UICamera";
+			Lobby(menu);
+			LobbyMatch(menu);
 		});
 	}
 }

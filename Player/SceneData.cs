@@ -19,7 +19,11 @@ public static partial class SceneData
 		Engine.RegisterScene("companyLogo", () => new GameObject("GM").AddComponent<UICompanyLogoCS>());
 		Engine.RegisterScene("mainLogo", () => new GameObject("GM").AddComponent<mainLogoJS>());
 		Engine.RegisterScene("characterSelect", () => new GameObject("GM").AddComponent<UICharacterSelectCS>());
-		Engine.RegisterScene("animationTest", () => new GameObject("GM").AddComponent<AnimationTestManager>());
+		Engine.RegisterScene("animationTest", () =>
+		{
+			new GameObject("GM").AddComponent<AnimationTestManager>();
+			Engine.MakeBlank("MainCamera").tag = "MainCamera";
+		});
 
 		Prefab("Prefab/pre_data_load_manager", "DLM", typeof(DataLoadManager));
 		Prefab("Prefab/pre_world_manager", "WorldM", typeof(WorldManager));

@@ -704,7 +704,8 @@ namespace UnityEngine
 
 		internal static void ReportException(Object where, Exception e)
 		{
-			string at = e.StackTrace == null ? string.Empty : e.StackTrace.Split('\n').FirstOrDefault(l => l.Contains(" in ") || l.Contains(" at ")) ?? string.Empty;
+			string[] frames = e.StackTrace == null ? new string[0] : e.StackTrace.Split('\n');
+			string at = frames.FirstOrDefault(l => l.Contains(".cs:line")) ?? frames.FirstOrDefault() ?? string.Empty;
 			LogError("Error: " + e.GetType().Name + ": " + e.Message + " (" + (ReferenceEquals(where, null) ? "?" : where.GetType().Name) + ")" + (at.Length > 0 ? "\n  " + at.Trim() : string.Empty));
 		}
 

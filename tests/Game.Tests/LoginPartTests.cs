@@ -22,6 +22,7 @@ public class LoginPartTests : IDisposable
 	}
 
 	private readonly HttpListener listener = new HttpListener();
+	private readonly string prefsDir = Path.Combine(Path.GetTempPath(), "login-part-tests", Guid.NewGuid().ToString("N"));
 	private readonly List<JsonElement> requests = new List<JsonElement>();
 	private string reply;
 	private int completeCode = -1;
@@ -32,7 +33,7 @@ public class LoginPartTests : IDisposable
 		Engine.RealTime = false;
 		Engine.Log = s => { };
 		Engine.LogError = s => { };
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "p4-login-tests", Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = prefsDir;
 
 		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
@@ -47,6 +48,10 @@ public class LoginPartTests : IDisposable
 	public void Dispose()
 	{
 		listener.Close();
+		if (Directory.Exists(prefsDir))
+		{
+			Directory.Delete(prefsDir, true);
+		}
 	}
 
 	/// <summary>Keeps each "login" request's data JSON and answers it with the reply set.</summary>

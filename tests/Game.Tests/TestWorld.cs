@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
@@ -21,6 +22,14 @@ public static class TestWorld
 	{
 		Engine.Reset();
 		Engine.RealTime = false;
+		// A new run of the app: no singleton is closing any more.
+		foreach (Type type in typeof(GameSetting).Assembly.GetTypes())
+		{
+			if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(ISingleton<>))
+			{
+				type.BaseType.GetField("appIsClosing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+			}
+		}
 		string data = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = Path.Combine(data, "persistent");
 		Application.temporaryCachePath = Path.Combine(data, "cache");

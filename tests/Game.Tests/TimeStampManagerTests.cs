@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -20,7 +19,6 @@ public class TimeStampManagerTests
 		Engine.Reset();
 		Engine.RealTime = false;
 		Engine.LogError = s => { };
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "p4-timestamp-tests");
 		VersionsDataManager.GetInstance().NextBallSec = BallSec;
 		VersionsDataManager.GetInstance().PlayBallMax = 5;
 		UserDataManager.GetInstance().SetBallAmount(balls);
