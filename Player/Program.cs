@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
@@ -35,13 +36,16 @@ public static class Program
 		Application.dataPath = Path.Combine(data, "Data");
 		Directory.CreateDirectory(Application.temporaryCachePath);
 		string last = null;
+		int lastFrame = -2;
+		// A line the game logs again frame after frame (e.g. from OnGUI) prints once.
 		Engine.Log = line =>
 		{
-			if (line != last)
+			if (line != last || Time.frameCount - lastFrame > 1)
 			{
 				Console.WriteLine(line);
 			}
 			last = line;
+			lastFrame = Time.frameCount;
 		};
 		Engine.LogError = Engine.Log;
 
@@ -149,15 +153,57 @@ public static class Program
 		return 0f;
 	}
 
+	/// <summary>The names from the root down; the n-th of same-named siblings is written name[n] (from 1).</summary>
 	public static string PathOf(GameObject go)
 	{
-		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+		Transform parent = go.transform.parent;
+		string name = go.name;
+		int same = 0;
+		foreach (Transform sibling in parent == null ? Engine.Objects.Where(o => o.transform.parent == null).Select(o => o.transform).ToArray() : (IEnumerable)parent)
+		{
+			if (sibling.gameObject == go)
+			{
+				break;
+			}
+			if (sibling.name == name && sibling.gameObject.activeInHierarchy)
+			{
+				same++;
+			}
+		}
+		name = same == 0 ? name : name + "[" + same + "]";
+		return parent == null ? name : PathOf(parent.gameObject) + "/" + name;
 	}
 
-	/// <summary>The active object at a path of names from its root.</summary>
+	/// <summary>
+	/// The active object at a path of names from its root, as show prints it (name[n] is the n-th
+	/// of same-named siblings); a plain name whose first match leads nowhere tries the others.
+	/// </summary>
 	public static GameObject Find(string path)
 	{
-		return Engine.Objects.FirstOrDefault(go => go.activeInHierarchy && PathOf(go) == path);
+		Transform[] roots = Engine.Objects.Where(go => go.transform.parent == null && go.activeInHierarchy).Select(go => go.transform).ToArray();
+		Transform found = Walk(roots, path.Split('/'), 0);
+		return found == null ? null : found.gameObject;
+	}
+
+	private static Transform Walk(System.Collections.Generic.IEnumerable<Transform> level, string[] steps, int at)
+	{
+		string step = steps[at];
+		int index = -1;
+		if (step.EndsWith("]") && step.LastIndexOf('[') > 0)
+		{
+			int.TryParse(step.Substring(step.LastIndexOf('[') + 1).TrimEnd(']'), out index);
+			step = step.Substring(0, step.LastIndexOf('['));
+		}
+		Transform[] same = level.Where(t => t.name == step && t.gameObject.activeInHierarchy).ToArray();
+		foreach (Transform t in index >= 0 ? same.Skip(index).Take(1) : same)
+		{
+			Transform found = at == steps.Length - 1 ? t : Walk(t.Cast<Transform>(), steps, at + 1);
+			if (found != null)
+			{
+				return found;
+			}
+		}
+		return null;
 	}
 
 	/// <summary>Every active object (under the path, if given) with what it shows, one a line.</summary>
@@ -208,7 +254,8 @@ public static class Program
 			{
 				text.Append(toggle.value ? "  [on]" : "  [off]");
 			}
-			if (button != null && !button.isEnabled)
+			UIImageButton imageButton = Get<UIImageButton>(go);
+			if (button != null && !button.isEnabled || imageButton != null && !imageButton.isEnabled)
 			{
 				text.Append("  (disabled)");
 			}

@@ -29,8 +29,8 @@ public static partial class SceneData
 		Prefab("Prefab/pre_world_manager", "WorldM", typeof(WorldManager));
 		Prefab("Prefab/pre_popup_panel", "Popup");
 		Prefab("Prefab/pre_coaching", "Coaching");
-		Prefab("Prefab/pre_time_item_ani_ball_or_bat", "TimeItemBallOrBat");
-		Prefab("Prefab/pre_time_item_ani_num_parent", "TimeItemNum");
+		Prefab("Prefab/pre_time_item_ani_ball_or_bat", "TimeItemBallOrBat", typeof(TimeItemAniManager));
+		Prefab("Prefab/pre_time_item_ani_num_parent", "TimeItemNum", typeof(TimeItemAniManager));
 		Prefab("Prefab/pre_disturbance_gangster_car", "DisturbanceItem", typeof(GangsterItem));
 		Prefab("Prefab/pre_disturbance_light", "DisturbanceItem", typeof(LightItem));
 		Prefab("Prefab/pre_ready_sound", "ReadySound", typeof(SoundStart));

@@ -1292,11 +1292,12 @@ public class GameManagerCom : MonoBehaviour
             sprTopUser.spriteName = "img_userui_02";
             sprTopEnemy.spriteName = "img_userui_04";
             sprDefAtt.spriteName = "img_inningnum2_14";
-			// The mission banner shows only on defence and only until the mission is complete.
+			// The mission banner shows only on defence and only until the mission is complete. Its
+			// label is found only once it is shown.
 			if(mbMissionComplete == false)
 			{
-				UpdateMissionInfo();
 				objMission.SetActive(true);
+				UpdateMissionInfo();
 			}
 			else
 			{
@@ -1311,7 +1312,6 @@ public class GameManagerCom : MonoBehaviour
             sprTopUser.spriteName = "img_userui_01";
             sprTopEnemy.spriteName = "img_userui_03";
             sprDefAtt.spriteName = "img_inningnum2_13";
-			UpdateMissionInfo();
 			objMission.SetActive(false);
             moveNodeTopRight.GetComponent<Animation>().Play("Ingameenemy_info_R1");
             moveNodeTopLeft.GetComponent<Animation>().Play("IngameUser_info_L1");

@@ -822,7 +822,7 @@ public class GameManagerGameFinish : MonoBehaviour
         CallbackGameOver(GameOverType.DRAW);
 	}
 
-	public void CallbackErrorYes()
+	public void CallbackExtraTimeErrorYes()
 	{
 		var reqData = new SimpleJSON.JSONClass();
 		reqData["SRID"] = UserDataManager.GetInstance().ClientID;
@@ -843,7 +843,7 @@ public class GameManagerGameFinish : MonoBehaviour
 		if (statusCode != 0)
 		{
 			UIUtil.RemovePopup();
-			UIUtil.ErrorPopupBuilder(mPanel.transform.parent, null, null, "SingleExtraTimeCallback", statusCode, jsonString);
+			UIUtil.ErrorPopupBuilder(mPanel.transform.parent, "CallbackExtraTimeErrorYes", null, "SingleExtraTimeCallback", statusCode, jsonString);
 			return;
 		}
 		

@@ -737,7 +737,7 @@ public class GameManagerSelect : MonoBehaviour
             UdpNetworkManager.GetInstance().RecvPacketCallbackRegister(PacketType.PACKET_EXTRA_TIME_ACK, new RecvTypeCallback(RecvCallbackExtraTimeAck, typeof(NBPRecvExtraTime)));
             UdpNetworkManager.GetInstance().RecvPacketCallbackRegister(PacketType.PACKET_PLAY_OUT_RESULT_ACK, new RecvTypeCallback(RecvCallbackPlayOutResultAck, typeof(NBPRecvPlayOutResult)));
             UdpNetworkManager.GetInstance().RecvPacketCallbackRegister(PacketType.PACKET_PLAY_SELF_AI_ACK, new RecvTypeCallback(RecvCallbackPlaySelfAIAck, typeof(NBPBaseRecv)));
-            UdpNetworkManager.GetInstance().RecvPacketCallbackRegister(PacketType.PACKET_WAITROOM_OUT_ACK, new RecvTypeCallback(RecvCallbackWaitRoomPlayerOutAck, typeof(NBPBaseRecv)));
+            UdpNetworkManager.GetInstance().RecvPacketCallbackRegister(PacketType.PACKET_WAITROOM_PLAYER_OUT_ACK, new RecvTypeCallback(RecvCallbackWaitRoomPlayerOutAck, typeof(NBPBaseRecv)));
             
             UdpNetworkManager.GetInstance().RecvPacketCallbackRegister(PacketType.PACKET_CHANGE_AI_ACK, new RecvTypeCallback(RecvCallbackChangeAIAck, typeof(NBPChangeAI)));
             

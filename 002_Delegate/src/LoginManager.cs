@@ -567,7 +567,7 @@ public partial class LoginManager : MonoBehaviour
 
             int nMethod = PlayerPrefs.GetInt("LoginMethod", (int)LoginMethod.guest);
 
-            LoginMethod loginMethod = (LoginMethod)nMethod;
+            method = (LoginMethod)nMethod;
 
             doLogin();
         }

@@ -295,11 +295,12 @@ public partial class MainMenuManager : MonoBehaviour
 		
 		UserDataManager.GetInstance().RemoveBoughtChar(charSelectedItem);
 		
+		// The selection is cleared while the old tiles are still listed.
+		CallbackClickedChar(1000);
+		
 		MakeInfoCharUI();
 		
 		UserDataManager.GetInstance().EquipThisChar(CharacterType.NONE);
-		
-		CallbackClickedChar(1000);
 		
 		UpdateEquippedCharUI();
 		
@@ -554,6 +555,7 @@ public partial class MainMenuManager : MonoBehaviour
 	void WaitRoomInAck(NBPBaseRecv nrwri)
 	{
 		SendAlivePacket();
+		StartCoroutine(RoutineAICheck());
 	}
 	
 	void WaitRoomPlayerOutAck(NBPBaseRecv nbr)

@@ -102,4 +102,13 @@ public partial class MainMenuManager : MonoBehaviour
 		IAPFailed(message as string);
 		SetBtnTouchable(true);
 	}
+
+	/// <summary>
+	/// Unhooks the reward ad events that Awake added, so the ads of a later lobby do not reach this
+	/// one (AdmobManager keeps its events across scenes).
+	/// </summary>
+	void OnDestroy()
+	{
+		AdmobManager.instance.RemoveRewardEvent(RequestAdvertisement, CallbackRewardClose);
+	}
 }

@@ -497,9 +497,10 @@ public partial class MainMenuManager : MonoBehaviour
 		panelsList.Add(mainPanel.gameObject);
 		panelsList.Add(gotchaPanel.gameObject);
 
-		// Index 0 is the inventory scroll and index 1 is the character scroll.
+		// Index 0 is the inventory scroll, index 1 the character scroll and index 2 the record panel.
 		panelsInfoList.Add(scrollPanelInfoInventory.gameObject);
 		panelsInfoList.Add(scrollPanelCharInfo.gameObject);
+		panelsInfoList.Add(panelInfoRecord);
         panelInfoRecord.SetActive(false);
 
 		// The whole UI starts hidden. The Make* calls below build the shared top bar and button
@@ -586,6 +587,7 @@ public partial class MainMenuManager : MonoBehaviour
 		{
 			StartTutorial();
 		}
+		CallbackReview();
 
 		UpdateEquippedCharUIPosition();
 

@@ -713,7 +713,7 @@ public class UserDataManager
             // server's relative nextBallDate offset.
             lastTimeStamp = (long)Util.GetCurrentTimeStamp() + (long)rawdata["nextBallDate"].AsInt;
             
-            characterName = ((JSONNode)rawdata["name"]).ToString();
+            characterName = (string)rawdata["name"];
             ballAmount = rawdata["ballAmount"].AsInt;
             cashAmount = rawdata["cashAmount"].AsInt;
             coinAmount = rawdata["coinAmount"].AsInt;

@@ -1,8 +1,9 @@
 // Stand-in for the game's relay server: a TCP listener on 127.0.0.1 speaking the game's own packets
 // (PacketType, NBPBase headers in, NBPBaseRecv replies out, from the game's assembly). It runs the
 // wait room and the ready room: two waiting clients are paired first come first paired, ready twice
-// starts a game with one room key (the key playresult names; each player spends a ball). The match
-// packets after the start are not answered.
+// starts a game with one room key (the key playresult names; each player spends a ball). A player
+// whose id comes on a new connection is cut off on the old one (DISCONNECT_ACK). The match packets
+// after the start are not answered.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -92,6 +93,15 @@ namespace GameServer
 					header.SetBytes(packet);
 					lock (mLock)
 					{
+						if (c.Id == null)
+						{
+							// The same player on a new connection: the older one is cut off.
+							foreach (Client old in mClients.FindAll(o => o != c && header.m_xluuid.Equals(o.Id)))
+							{
+								Send(old, new NBPBaseRecv(), PacketType.PACKET_DISCONNECT_ACK);
+								Leave(old);
+							}
+						}
 						c.Id = header.m_xluuid;
 						Handle(c, (PacketType)header.m_type, packet);
 					}

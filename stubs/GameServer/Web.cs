@@ -501,7 +501,8 @@ namespace GameServer
 
 		/// <summary>
 		/// type "1": this week's board of league _class+1 by week rank points; else the all-time board
-		/// by total rank points. page "0" answers my row, page "1" the top 100. Both reset on Monday.
+		/// by total rank points. page "0" answers my row (rank counted from 1), page "1" the top 100
+		/// (rank counted from 0: the client shows it plus 1). Both reset on Monday.
 		/// </summary>
 		private JsonNode TotalRank(Player me, JsonObject req)
 		{
@@ -530,7 +531,7 @@ namespace GameServer
 			}
 			else
 			{
-				data["data"] = new JsonArray(board.Take(100).Select((x, i) => row(x, i + 1)).ToArray());
+				data["data"] = new JsonArray(board.Take(100).Select((x, i) => row(x, i)).ToArray());
 			}
 			return Ok(data);
 		}

@@ -132,7 +132,7 @@ namespace GoogleMobileAds.Api
 
 	public class RewardBasedVideoAd
 	{
-		private static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
+		private static RewardBasedVideoAd instance = new RewardBasedVideoAd();
 		private bool loaded;
 
 		public event EventHandler<EventArgs> OnAdLoaded;

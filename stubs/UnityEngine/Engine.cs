@@ -97,16 +97,17 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			Log = Console.WriteLine;
+			LogError = Console.WriteLine;
+			foreach (GameObject go in Objects)
+			{
+				if (go.transform.parent == null)
+				{
+					DestroyNow(go);
+				}
+			}
 			lock (Sync)
 			{
-				foreach (GameObject go in objects)
-				{
-					go.destroyed = true;
-					foreach (Component c in go.components)
-					{
-						c.destroyed = true;
-					}
-				}
 				objects.Clear();
 				scenes.Clear();
 				prefabSetups.Clear();
@@ -330,8 +331,9 @@ namespace UnityEngine
 
 		/// <summary>
 		/// What the Inspector would hold: a null field of an engine-object type gets a blank object
-		/// named after the field (with the component asked for), a null string is empty and a null
-		/// array or list is empty.
+		/// named after the field (with the engine or UI component asked for; the game's own scripts
+		/// are never made up), a null string is empty and a null array or list is empty. Fields
+		/// hidden from the Inspector are left to the code.
 		/// </summary>
 		internal static void FillBlanks(Component c)
 		{
@@ -343,7 +345,8 @@ namespace UnityEngine
 				}
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.GetValue(c) != null)
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsNotSerialized
+						|| f.IsDefined(typeof(HideInInspector), false) || f.GetValue(c) != null)
 					{
 						continue;
 					}
@@ -352,7 +355,7 @@ namespace UnityEngine
 					{
 						f.SetValue(c, MakeBlank(f.Name));
 					}
-					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
+					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft.Assembly == typeof(Engine).Assembly)
 					{
 						f.SetValue(c, MakeBlank(f.Name).GetComponent(ft));
 					}
@@ -601,7 +604,11 @@ namespace UnityEngine
 			}
 			foreach (Component c in built)
 			{
-				FillBlanks(c);
+				// A blank's own components are placeholders too: nothing was set on them.
+				if (!c.gameObject.blank)
+				{
+					FillBlanks(c);
+				}
 			}
 			foreach (Component c in built)
 			{

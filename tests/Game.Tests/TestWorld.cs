@@ -22,7 +22,7 @@ public static class TestWorld
 	{
 		Engine.Reset();
 		Engine.RealTime = false;
-		// A new run of the app: no singleton is closing any more.
+		// A new run of the app: no singleton is closing any more and nothing has loaded.
 		foreach (Type type in typeof(GameSetting).Assembly.GetTypes())
 		{
 			if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(ISingleton<>))
@@ -30,14 +30,21 @@ public static class TestWorld
 				type.BaseType.GetField("appIsClosing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			}
 		}
+		// The ad plug-in's one rewarded ad lives as long as the app.
+		typeof(GoogleMobileAds.Api.RewardBasedVideoAd).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)
+			.SetValue(null, Activator.CreateInstance(typeof(GoogleMobileAds.Api.RewardBasedVideoAd), true));
+		Util.loadCount = 0;
+		Util.hasDataLoaded = false;
+		typeof(MainMenuManager).GetField("firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
 		string data = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = Path.Combine(data, "persistent");
 		Application.temporaryCachePath = Path.Combine(data, "cache");
 		Application.streamingAssetsPath = Path.Combine(data, "StreamingAssets");
 		Directory.CreateDirectory(Application.temporaryCachePath);
-		WebNetworkUtil.liveServerUrl = "http://127.0.0.1:" + Server.WebPort + "/";
 		SceneData.Register("http://127.0.0.1:" + Server.WebPort, "127.0.0.1", Server.RelayPort);
 		Engine.LoadFirstScene(scene);
+		// After the scene's GameSetting exists: WebNetworkUtil's first use finds the settings.
+		WebNetworkUtil.liveServerUrl = "http://127.0.0.1:" + Server.WebPort + "/";
 		return data;
 	}
 
