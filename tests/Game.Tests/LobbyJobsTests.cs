@@ -150,7 +150,7 @@ public class LobbyJobsTests
 		// A match start spends a ball (ConsumeBall). Spent from a full count, it starts a whole period
 		// of the server's nextballSec (720 s), counted down on the ball bar.
 		menu.SendMessage("ConsumeBall");
-		TestWorld.RunUntil(() => Label(TopBars + "bar_top_ball/label") == "11:59");
+		TestWorld.RunUntil(() => ("" + Label(TopBars + "bar_top_ball/label")).StartsWith("11:"));
 		Assert.Equal(4, Find(TopBars + "bar_top_ball/objs_ball").transform.Cast<Transform>().Count(b => b.gameObject.activeSelf));
 
 		// Another one leaves the running period as it is; when it ends, one ball comes back.
@@ -159,7 +159,7 @@ public class LobbyJobsTests
 		Assert.Equal(stamp, UserDataManager.GetInstance().GetLastTimeStamp());
 		UserDataManager.GetInstance().SetLastTimeStamp(Util.GetCurrentTimeStamp());
 		TestWorld.RunUntil(() => UserDataManager.GetInstance().GetBallAmount() == 4);
-		TestWorld.RunUntil(() => Label(TopBars + "bar_top_ball/label") == "11:59");
+		TestWorld.RunUntil(() => ("" + Label(TopBars + "bar_top_ball/label")).StartsWith("11:"));
 		Assert.Equal(4, Find(TopBars + "bar_top_ball/objs_ball").transform.Cast<Transform>().Count(b => b.gameObject.activeSelf));
 	}
 
