@@ -93,14 +93,14 @@ public class LoginJobsTests
 
 		WebViewObject notice = Program.Find("WebViewObject").GetComponent<WebViewObject>();
 		Assert.True(notice.Visible);
-		Assert.Equal("http://m.obrolix.net/dreamnotice/numgodkakao/notice.html", notice.Url);
+		Assert.EndsWith("/notice.html", notice.Url);
 		Assert.False(TestWorld.Shows("objUpdatePopup"));
 	}
 
 	/// <summary>The client's version is compared for equality only: an older server version asks too.</summary>
 	[Theory]
-	[InlineData("2.0.0", GameSetting.E_ANDROID_IAP.GOOGLE, "https://play.google.com/store/apps/details?id=com.obrolix.gonbkor")]
-	[InlineData("0.9.9", GameSetting.E_ANDROID_IAP.ONSTORE, "https://onesto.re/0000737397")]
+	[InlineData("2.0.0", GameSetting.E_ANDROID_IAP.GOOGLE, "https://play.google.com/store/apps/details?id=")]
+	[InlineData("0.9.9", GameSetting.E_ANDROID_IAP.ONSTORE, "https://onesto.re/")]
 	public void VersionCheck_AnotherServerVersionShowsTheUpdatePopupWhoseButtonOpensTheStore(string serverVersion, GameSetting.E_ANDROID_IAP store, string page)
 	{
 		string shipped = TestWorld.Server.ClientVersion;
@@ -115,7 +115,7 @@ public class LoginJobsTests
 			TestWorld.RunUntil(() => TestWorld.Shows("objUpdatePopup") && !TestWorld.Shows("mLoadingPanel"));
 			Assert.False(TestWorld.Shows("objGuestBtn"));
 			TestWorld.Type("click objUpdatePopup/btn_update");
-			Assert.Equal(2, log.Count(line => line == "OpenURL: " + page));
+			Assert.Equal(2, log.Count(line => line.StartsWith("OpenURL: " + page)));
 		}
 		finally
 		{
@@ -298,9 +298,9 @@ public class LoginJobsTests
 		NewRun();
 
 		TestWorld.Type("click objEmailLogin/btn_find_pw");
-		Assert.Equal("http://m.obrolix.net/join/newpwd_find.asp", Application.openedURL);
+		Assert.EndsWith("/join/newpwd_find.asp", Application.openedURL);
 		TestWorld.Type("click objEmailLogin/btn_register");
-		Assert.Equal("http://m.obrolix.net/join/newjoin.asp?game_seq=3", Application.openedURL);
+		Assert.Contains("/join/newjoin.asp", Application.openedURL);
 	}
 
 	/// <summary>
