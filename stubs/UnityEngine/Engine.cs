@@ -21,6 +21,12 @@ namespace UnityEngine
 		public static Action<string> Log = Console.WriteLine;
 		public static Action<string> LogError = Console.WriteLine;
 		public static bool HasQuit { get; private set; }
+		/// <summary>WWW requests sent and not yet answered.</summary>
+		public static int RequestsInFlight
+		{
+			get { return requestsInFlight; }
+		}
+		internal static int requestsInFlight;
 
 		internal static readonly object Sync = new object();
 		private static readonly List<GameObject> objects = new List<GameObject>();

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -34,6 +35,7 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
+			Interlocked.Increment(ref Engine.requestsInFlight);
 			Task.Run(() => Fetch(url, form));
 		}
 
@@ -106,6 +108,7 @@ namespace UnityEngine
 			finally
 			{
 				done = true;
+				Interlocked.Decrement(ref Engine.requestsInFlight);
 			}
 		}
 

@@ -63,6 +63,7 @@ public class LobbyJobsTests
 		// The lobby's resultinfo has come when it reached the ready panel too.
 		UILabel ready = menu.anchor.transform.Find("Panel_Ready/ani_node/obj_img_user/bar_info/label_name").GetComponent<UILabel>();
 		TestWorld.RunUntil(() => TestWorld.Shows(Main + "spr_character") && !string.IsNullOrEmpty(ready.text));
+		TestWorld.Settle();
 		return menu;
 	}
 
@@ -88,7 +89,7 @@ public class LobbyJobsTests
 	{
 		GameObject go = Find(path);
 		Assert.True(UITouch.Click(child < 0 ? go : go.transform.GetChild(child).gameObject), path + " is not touchable");
-		Engine.Frame();
+		TestWorld.Settle();
 	}
 
 	/// <summary>Lets the game run a while in real time (requests take real time).</summary>

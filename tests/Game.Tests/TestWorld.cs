@@ -63,6 +63,14 @@ public static class TestWorld
 		}
 	}
 
+	/// <summary>Runs frames until every request sent has been answered and its callback has run.</summary>
+	public static void Settle()
+	{
+		RunUntil(() => Engine.RequestsInFlight == 0);
+		Engine.Frame();
+		Engine.Frame();
+	}
+
 	/// <summary>A typed line, as the Player takes it.</summary>
 	public static void Type(string line)
 	{
