@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>
 /// The lobby's menus (issue 13: entering the lobby, ball recharge, ranking, my info, characters,
@@ -67,36 +68,12 @@ public class LobbyJobsTests
 		return menu;
 	}
 
-	private static GameObject Find(string path)
-	{
-		GameObject go = Program.Find(path);
-		Assert.True(go != null, "nothing shows at " + path + "; the screen:\n" + Program.Show("anchor"));
-		return go;
-	}
-
-	private static string Label(string path)
-	{
-		return Find(path).GetComponent<UILabel>().text;
-	}
-
-	private static string Sprite(string path)
-	{
-		return Find(path).GetComponent<UISprite>().spriteName;
-	}
-
 	/// <summary>A touch on the object at the path, or on its child of that index (rows of the same name).</summary>
 	private static void Click(string path, int child = -1)
 	{
 		GameObject go = Find(path);
 		Assert.True(UITouch.Click(child < 0 ? go : go.transform.GetChild(child).gameObject), path + " is not touchable");
 		TestWorld.Settle();
-	}
-
-	/// <summary>Lets the game run a while in real time (requests take real time).</summary>
-	private static void Wait(double seconds)
-	{
-		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-		TestWorld.RunUntil(() => watch.Elapsed.TotalSeconds > seconds);
 	}
 
 	private static T Shown<T>() where T : Component
@@ -334,7 +311,7 @@ public class LobbyJobsTests
 		Click(ShopTabs, (int)ShopItemType.BASE_BALL);
 		Click(ShopItems, 0);
 		Click("anchor/Panel_Shop/btn_buy");
-		Wait(0.5);
+		TestWorld.Wait(0.5);
 		Assert.Equal(5, UserDataManager.GetInstance().GetBallAmount());
 		Assert.Null(Shown<PopupAcceptItem>());
 	}
@@ -448,7 +425,7 @@ public class LobbyJobsTests
 
 		// Home again the same day: the request goes, the popup does not.
 		Click(Com + "Anchor_Top_Left/btn_home");
-		Wait(1);
+		TestWorld.Wait(1);
 		Assert.True(Find(Com + "Anchor_Bottom_Left/btn_shop").GetComponent<UIButton>().isEnabled);
 		Assert.False(TestWorld.Shows("anchor/Panel_Popup_Day_Event"));
 	}

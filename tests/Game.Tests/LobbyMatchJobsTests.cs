@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text.Json;
-using System.Threading;
 using RUDP;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>
 /// The lobby's popups, options and match start (issue 13), through the Player's scene data against
@@ -50,29 +49,9 @@ public class LobbyMatchJobsTests
 			menu.MakeInfoInventory();
 			menu.MakeMissionUI();
 		}
-		Settle();
+		// For the requests the screen sent to come back.
+		TestWorld.Wait(0.5);
 		return menu;
-	}
-
-	/// <summary>Frames for a while of real time, for the requests the screen sent to come back.</summary>
-	private static void Settle(double seconds = 0.5)
-	{
-		Stopwatch watch = Stopwatch.StartNew();
-		while (watch.Elapsed.TotalSeconds < seconds)
-		{
-			Engine.Frame();
-			Thread.Sleep(2);
-		}
-	}
-
-	private static string Label(string path)
-	{
-		return Program.Find(path).GetComponent<UILabel>().text;
-	}
-
-	private static string Sprite(string path)
-	{
-		return Program.Find(path).GetComponent<UISprite>().spriteName;
 	}
 
 	private static bool Touchable(string path)

@@ -7,6 +7,7 @@ using System.Text.Json.Nodes;
 using Facebook.Unity;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>
 /// Start-up and login (issue 12): login_scene as the Player builds it, against the server stand-in.
@@ -72,11 +73,6 @@ public class LoginJobsTests
 	{
 		TextLoadManager texts = TextLoadManager.GetInstance();
 		texts.SplitData(rows.Where(row => texts.LocaleText(row.Split('#')[0]) == string.Empty).ToList());
-	}
-
-	private static string Label(string path)
-	{
-		return Program.Find(path).GetComponent<UILabel>().text;
 	}
 
 	private static void TypeEmail(string id, string password)

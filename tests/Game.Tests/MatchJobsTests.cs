@@ -10,6 +10,7 @@ using System.Text.Json;
 using RUDP;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>
 /// The match (game_scene) as the Player joins it: a guest logs in with the data tables there (test
@@ -149,11 +150,6 @@ public class MatchJobsTests : IDisposable
 	private static bool Phase(GameManagerMaster.MatchProcessType type)
 	{
 		return Master.CurrentMatchType == type;
-	}
-
-	private static string Label(string path)
-	{
-		return Program.Find(path).GetComponent<UILabel>().text;
 	}
 
 	/// <summary>The sprite at the path, shown or not.</summary>

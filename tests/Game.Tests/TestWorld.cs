@@ -71,6 +71,31 @@ public static class TestWorld
 		Engine.Frame();
 	}
 
+	/// <summary>Lets the game run a while in real time (requests and relay packets take real time).</summary>
+	public static void Wait(double seconds)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		RunUntil(() => watch.Elapsed.TotalSeconds > seconds);
+	}
+
+	/// <summary>The active object at the path, failing with the screen when nothing shows there.</summary>
+	public static GameObject Find(string path)
+	{
+		GameObject go = Program.Find(path);
+		Xunit.Assert.True(go != null, "nothing shows at " + path + "; the screen:\n" + Program.Show("anchor"));
+		return go;
+	}
+
+	public static string Label(string path)
+	{
+		return Find(path).GetComponent<UILabel>().text;
+	}
+
+	public static string Sprite(string path)
+	{
+		return Find(path).GetComponent<UISprite>().spriteName;
+	}
+
 	/// <summary>A typed line, as the Player takes it.</summary>
 	public static void Type(string line)
 	{

@@ -41,40 +41,12 @@ namespace RUDP
 	};
 
 	/// <summary>
-	/// c->s) Delay after the enemy used up its time: m_inning adds one byte after the 22-byte
-	/// header, 23 bytes in all.
+	/// c->s) Delay after the enemy used up its time: the same body as the time check, m_inning in
+	/// one byte after the 22-byte header.
 	/// </summary>
 	[System.Serializable] [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack=1)]
-	public class NBPPlayEndDelayTime : NBPBase // PACKET_PLAY_END_DELAY_TIME_REQ
+	public class NBPPlayEndDelayTime : NBPPlayTimeCheck // PACKET_PLAY_END_DELAY_TIME_REQ
 	{
-		const int PRE_INNING_SIZE = 1;
-		public Byte m_inning;
-
-		public override byte[] GetBytes()
-		{
-			byte[] baseBytes = base.GetBytes();
-			int baseLen = baseBytes.Length;
-
-			byte[] resultBytes = new byte[baseLen + PRE_INNING_SIZE];
-
-			Array.Copy(baseBytes, 0, resultBytes, 0, baseLen);
-			resultBytes[baseLen] = this.m_inning;
-
-			return resultBytes;
-		}
-
-		public override int SetBytes(byte[] Bytes)
-		{
-			int pos = base.SetBytes(Bytes);
-			this.m_inning = Bytes[pos];
-
-			return pos + PRE_INNING_SIZE;
-		}
-
-		public override int SizeOf()
-		{
-			return PRE_BASE_SIZE_OF + PRE_INNING_SIZE;
-		}
 	};
 
 	/// <summary>
