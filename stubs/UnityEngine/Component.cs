@@ -95,7 +95,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			IEnumerator routine = (IEnumerator)Engine.CallByName(this, methodName, value, true);
+			IEnumerator routine = (IEnumerator)Engine.CallByName(this, methodName, value);
 			return Engine.StartCoroutine(this, routine, methodName);
 		}
 

@@ -203,7 +203,7 @@ namespace UnityEngine
 					CallMessage(b, "LateUpdate", null);
 				}
 			}
-			GUI.BeginFrame();
+			GUI.Clear();
 			foreach (MonoBehaviour b in live)
 			{
 				if (b.started && Runs(b))
@@ -723,7 +723,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Finds a method by name that takes the given value (or none) and calls it.</summary>
-		internal static object CallByName(MonoBehaviour b, string name, object value, bool wantRoutine)
+		internal static object CallByName(MonoBehaviour b, string name, object value)
 		{
 			MethodInfo m = PickOverload(b.GetType(), name, value);
 			if (m == null)
@@ -943,7 +943,7 @@ namespace UnityEngine
 			{
 				if (!i.owner.destroyed && i.owner.gameObject.activeInHierarchy)
 				{
-					CallByName(i.owner, i.method, null, false);
+					CallByName(i.owner, i.method, null);
 				}
 			}
 		}

@@ -1,5 +1,5 @@
 // Stand-ins for Unity's drawing, sound, animation and particle types. Nothing is drawn or played:
-// the values set are kept (a texture's bytes, an animation's clip name, a GUI label of the last
+// the values set are kept (a texture's bytes, the clips added, a GUI label of the last
 // frame) so that the Player can print them.
 using System;
 using System.Collections;
@@ -114,18 +114,14 @@ namespace UnityEngine
 
 		public AnimationClip clip { get; set; }
 		public bool playAutomatically { get; set; } = true;
-		/// <summary>The name of the clip last played.</summary>
-		public string playing { get; private set; }
 
 		public bool Play()
 		{
-			playing = clip == null ? null : clip.name;
 			return clip != null;
 		}
 
 		public bool Play(string animation)
 		{
-			playing = animation;
 			return clips.ContainsKey(animation);
 		}
 
@@ -225,11 +221,6 @@ namespace UnityEngine
 			{
 				drawn.Clear();
 			}
-		}
-
-		internal static void BeginFrame()
-		{
-			Clear();
 		}
 
 		/// <summary>What the object drew with GUI calls in the last frame.</summary>
