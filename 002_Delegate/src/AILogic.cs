@@ -381,9 +381,9 @@ public class AILogic
             case (InputStep.STEP_1_THREE_OUT):
                 lastFindList = inputStepDataDic[InputStep.STEP_1_THREE_OUT].GetCurrentStepInputNumList();
                 findNums = lastFindList[0];
-                // Result of the previous compare triple; the result type is recorded with the
+                // Result of the compare triple picked here; the result type is recorded with the
                 // step-1 saved digit.
-                GameResultData r = mgrMas.GetResult(currentCompareNums);
+                GameResultData r = mgrMas.GetResult(findNums);
                 if(r.GetTotalHit() == 1)
                 {
                     tempSaveNum.type = NumResultType.HIT;

@@ -46,12 +46,11 @@ public class AdmobManager : MonoBehaviour
     {
         if(instance != null)
         {
-            // The static reference is cleared so the survivor of this Awake is always the newest
-            // instance; the older copy is destroyed and this one takes its place.
-            instance = null;
-
+            // The first instance lives on across scene loads, so the copy a reloaded scene brings
+            // destroys itself and the static reference keeps pointing at the first one.
             DestroyImmediate(this.gameObject);
 
+            return;
         }
 
         instance = this;
@@ -196,8 +195,8 @@ public class AdmobManager : MonoBehaviour
             adUnitId = android_interstitial_id; //AOS
         }
 
-        // The interstitial object and its handlers are created once and reused, so handlers are
-        // never attached twice.
+        // An interstitial object shows once: a new one with its handlers is made after the last
+        // one was closed (HandleInterstitialBasedVideoClosed), so handlers are never attached twice.
         if (this.interstitialAd == null)
         {
             this.interstitialAd = new InterstitialAd(adUnitId);
@@ -418,6 +417,9 @@ public class AdmobManager : MonoBehaviour
     public void HandleInterstitialBasedVideoClosed(object sender, System.EventArgs args)
     {
         MonoBehaviour.print("HandleRewardBasedVideoClosed event received");
+        // A shown interstitial can't be loaded again.
+        interstitialAd.Destroy();
+        interstitialAd = null;
     }
 
     public void HandleInterstitialBasedVideoRewarded(object sender, Reward args)

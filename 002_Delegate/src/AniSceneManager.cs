@@ -274,5 +274,6 @@ public class AniSceneManager
 	public void Destroy()
 	{
 		scAniDataDic.Clear();
+		scSelectedStatusDic.Clear();
 	}
 }

@@ -119,7 +119,9 @@ public class AnimationTestManager : MonoBehaviour
     {
         if (scData.GetAniSceneObjType() == AniSceneObjectType.SPRITE)
         {
-            Destroy(aniCon.GetAniObj());
+            // A sprite SetSprite put in a wrapper parent goes with its wrapper.
+            Transform parent = aniCon.GetAniObj().transform.parent;
+            Destroy(parent != aniCam && parent != aniPanel ? parent.gameObject : aniCon.GetAniObj());
         }
         else if (scData.GetAniSceneObjType() == AniSceneObjectType.OBJECT)
         {

@@ -179,6 +179,7 @@ public class ApplicationLifeCycleManager : MonoBehaviour
 		bool b = false;
 
 		int sendCount = 0;
+		long missedTick = 0;
 
 		while (SocketManger.binding)
 		{
@@ -200,14 +201,15 @@ public class ApplicationLifeCycleManager : MonoBehaviour
 					lock (lockObj)
 					{
 						long now = System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMillisecond;
-						// Five seconds without an alive tick counts as one miss; any fresh tick
-						// resets the count.
+						// Five seconds without an alive tick counts as one miss, and each further
+						// five seconds another; any fresh tick resets the count.
 						if (now > m_AliveTickCount && (now - m_AliveTickCount) > 5000)
 						{
-							m_AliveTickCount = 0;
+							m_AliveTickCount = now;
+							missedTick = now;
 							sendCount++;
 						}
-						else
+						else if (m_AliveTickCount != missedTick)
 						{
 							sendCount = 0;
 						}

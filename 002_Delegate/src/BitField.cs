@@ -20,7 +20,8 @@ public class BitField
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        // Equal bits, equal hash, as Equals compares the bits.
+        return mBit.GetHashCode();
     }
 
     public override bool Equals(object obj)
@@ -37,11 +38,13 @@ public class BitField
 
     public static bool operator ==(BitField field1, BitField field2)
     {
-        return field1.mBit == field2.mBit;
+        if (ReferenceEquals(field1, null))
+            return ReferenceEquals(field2, null);
+        return field1.Equals(field2);
     }
 
     public static bool operator !=(BitField field1, BitField field2)
     {
-        return !(field1.mBit == field2.mBit);
+        return !(field1 == field2);
     }
 }

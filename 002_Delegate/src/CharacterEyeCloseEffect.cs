@@ -20,7 +20,7 @@ public class CharacterEyeCloseEffect : MonoBehaviour
 
     public void CallbackEyeClose(CharacterType currentCharType)
     {
-        if(currentCharType != CharacterType.NONE)
+        if(currentCharType == CharacterType.NONE)
         {
             objCloseEye.SetActive(false);
 

@@ -150,7 +150,8 @@ public class DataLoadManager : MonoBehaviour
 		WWW				www 	= new WWW(path);
 		yield return www;
 
-		if (www.Equals(null) == false)
+		// A failed or missing file is not parsed, so it is not counted as loaded.
+		if (www.error == null)
 		{
 			string		str 	= www.text;
 			// Each non-empty line is encrypted on its own, so splitting on both CR and LF and

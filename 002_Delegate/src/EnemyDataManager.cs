@@ -41,6 +41,7 @@ public class EnemyDataManager {
 	private int selIdx;
 	private int preSelIdx;
 	private GameResultData result;
+	private Coroutine selectNumRoutine; // the number pick PlayMatch started
 	
 	private EnemyDataManager() {
 		// -1 marks an unset slot.
@@ -429,14 +430,16 @@ public class EnemyDataManager {
 	/// 플레이액션 설정시 체크 코루틴 멈춤
 	/// </summary>
 	public void StopPlayAction(GameManagerMaster manager) {
-		manager.StopCoroutine("StartSelectNumCountTime");
+		// PlayMatch starts the routine from its iterator, so it is stopped by its handle.
+		if(selectNumRoutine != null)
+			manager.StopCoroutine(selectNumRoutine);
 	}
 	
 	/// <summary>
 	/// 숨바꼭질 시작
 	/// </summary>
 	public void PlayMatch(GameManagerMaster manager) {
-		manager.StartCoroutine(StartSelectNumCountTime(manager));
+		selectNumRoutine = manager.StartCoroutine(StartSelectNumCountTime(manager));
 	}
 	
 	

@@ -86,6 +86,7 @@ public class GameManagerAni : MonoBehaviour {
 	public void Init() {
 		mPanel.SetActive(false);
 		objReachCharParent.SetActive(false);
+		objReachCardParent.SetActive(false);
 
 		isResultAni             = false;
 		hasThreeHomerunScene    = false;
@@ -100,6 +101,8 @@ public class GameManagerAni : MonoBehaviour {
 		InitCardImage();
 		InitCamAnimation();
 		StopAllCoroutines();
+		// PlayEffectRainbow, which deletes the looping card sound, is stopped with the rest.
+		Util.DeleteSound(audioReachCard);
 
 		RemoveAllSprites();
 	}
@@ -109,8 +112,14 @@ public class GameManagerAni : MonoBehaviour {
 		// it.
 		if( objMainCam.GetComponent<Animation>() != null ) {
 			Animation cameraAni = objMainCam.GetComponent<Animation>();
+			// The names are taken first: removing a clip while its states are enumerated skips the
+			// next one.
+			List<string> clipNames = new List<string>();
 			foreach ( AnimationState i in cameraAni ) {
-				cameraAni.RemoveClip(i.name);
+				clipNames.Add(i.name);
+			}
+			foreach ( string clipName in clipNames ) {
+				cameraAni.RemoveClip(clipName);
 			}
 			cameraAni.clip = null;
 		}

@@ -1599,8 +1599,13 @@ public class GameManagerCom : MonoBehaviour
         int index = 0;
         foreach (UIButton btn in btnList)
         {
-            btn.isEnabled = false;
-            xIconList[index].SetActive(true);
+            // Index 0 to 2 are the default items, 3 and up the stocked ones: only the used group is
+            // locked.
+            if ((index < 3) == isDefaultItem)
+            {
+                btn.isEnabled = false;
+                xIconList[index].SetActive(true);
+            }
             index++;
         }
     }
@@ -2170,10 +2175,10 @@ public class GameManagerCom : MonoBehaviour
                         {
                             Transform scaleParent = btnDisturbanceItemList[currentItem.Idx].transform.Find("obj_scale_parent");
                             UpdateTimeItemAmount(tempItem.GetItemAmount(), scaleParent);
+                            mgrMas.mgrCom.UsedDisturbanceItem(currentItem.Idx, false);
                         }
                         ShowDisturbanceItemAni(tempItem.GetItemType());
                         Util.PlaySoundOneShot("sound_attack_lock_bat_004");
-                        mgrMas.mgrCom.UsedDisturbanceItem(currentItem.Idx, false);
                     }
                     break;
             }
@@ -2319,7 +2324,7 @@ public class GameManagerCom : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends a time change. Touch is given back here only when the shown second is 0 or less. Items
+    /// Ends a time change. Touch is given back here while the shown second is above 0. Items
     /// already used in this turn are then locked again, because InitItemEnable re-enables every
     /// button.
     /// </summary>
@@ -2330,7 +2335,7 @@ public class GameManagerCom : MonoBehaviour
         float passedSec = lastTime + 1f;
         int intTime = (int)passedSec;
         isUsingTimeItem = false;
-        if (intTime <= 0)
+        if (intTime > 0)
         {
             CallbackSetIsTouchable(true);
         }

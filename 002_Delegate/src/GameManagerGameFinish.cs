@@ -142,6 +142,11 @@ public class GameManagerGameFinish : MonoBehaviour
     /// <param name="count">Count.</param>
     private void MakeGameCountNum(int count)
     {
+        // The digits of an earlier game over go first, e.g. after quitting the extra play.
+        foreach (Transform child in transGameCount)
+        {
+            Destroy(child.gameObject);
+        }
         char[] array = count.ToString().ToCharArray();
         for (int i = 0; i < array.Length; ++i)
         {

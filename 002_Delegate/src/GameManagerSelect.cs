@@ -495,7 +495,8 @@ public class GameManagerSelect : MonoBehaviour
                 selNums[i] = -1;
                 CheckIsFull();
 
-                objsInput[num].GetComponent<UIButton>().isEnabled = false;
+                // The digit is free again, so its key can pick it again.
+                objsInput[num].GetComponent<UIButton>().isEnabled = true;
                 objsSelNum[i].GetComponent<Animation>().Play(aniName_canceledCard);
 
                 break;
@@ -740,6 +741,7 @@ public class GameManagerSelect : MonoBehaviour
             UdpNetworkManager.GetInstance().RecvPacketCallbackRegister(PacketType.PACKET_WAITROOM_PLAYER_OUT_ACK, new RecvTypeCallback(RecvCallbackWaitRoomPlayerOutAck, typeof(NBPBaseRecv)));
             
             UdpNetworkManager.GetInstance().RecvPacketCallbackRegister(PacketType.PACKET_CHANGE_AI_ACK, new RecvTypeCallback(RecvCallbackChangeAIAck, typeof(NBPChangeAI)));
+            UdpNetworkManager.GetInstance().RecvPacketCallbackRegister(PacketType.PACKET_ACTIVITY_ITEM_OVER_ACK, new RecvTypeCallback(RecvCallbackActivityItemOverAck, typeof(NBPRecvActivityItemOver)));
             
             bSendNumSet = true;
         }

@@ -9,9 +9,15 @@ public class GameSyncManager {
 
 	// AniSceneNameType으름의 씬에대한 식별 번호 저장하기 위하여 정의
 	byte mAniIdx;
+	byte mGamePlayAniIdx;
+	byte mUserPlayNumberAniIdx;
+	byte mEnemyPlayNumberAniIdx;
 
 	protected GameSyncManager() {
 		mAniIdx = 0;
+		mGamePlayAniIdx = 0;
+		mUserPlayNumberAniIdx = 0;
+		mEnemyPlayNumberAniIdx = 0;
 	}
 	
 	
@@ -31,18 +37,18 @@ public class GameSyncManager {
 	}
 
 	public byte GamePlayAniIdx {
-		get{ return mAniIdx; }
-		set{ mAniIdx = value; }
+		get{ return mGamePlayAniIdx; }
+		set{ mGamePlayAniIdx = value; }
 	}
 
 	public byte UserPlayNumberAniIdx {
-		get{ return mAniIdx; }
-		set{ mAniIdx = value; }
+		get{ return mUserPlayNumberAniIdx; }
+		set{ mUserPlayNumberAniIdx = value; }
 	}
 
 	public byte EnemyPlayNumberAniIdx {
-		get{ return mAniIdx; }
-		set{ mAniIdx = value; }
+		get{ return mEnemyPlayNumberAniIdx; }
+		set{ mEnemyPlayNumberAniIdx = value; }
 	}
 
 

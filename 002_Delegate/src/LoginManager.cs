@@ -64,6 +64,7 @@ public partial class LoginManager : MonoBehaviour
     private string kakaothumnailurl = "test.png";
 
     private string fbid = string.Empty;
+    private bool fbApiRetried;
     private string fbfirstName = string.Empty;
 
     private LoginPart _loginPart;
@@ -166,6 +167,14 @@ public partial class LoginManager : MonoBehaviour
             else
             {
                 yield return StartCoroutine(DownLoadAssetsBundle(data.GetName(), data.GetVersion()));
+
+                // A failed download leaves the bundle missing: the load stops with the network
+                // error, whose yes starts the load again.
+                if (!System.IO.File.Exists(Util.MakeAssetsBundlePath(keyName)))
+                {
+                    UIUtil.ErrorPopupBuilderCallback(objAnchorBG.transform, delegate { CallbackRemovePopup(); CheckDownLoadAssetsBundle(); }, CallbackRemovePopup, "Load", 404, "~popupnetworkerror", string.Empty);
+                    yield break;
+                }
             }
              
             sprLoadDataBar.fillAmount += interval;
@@ -673,6 +682,8 @@ public partial class LoginManager : MonoBehaviour
         else
         {
             mLoadingPanel.gameObject.SetActive(false);
+
+            loginEvent = false;
         }
     }
 
@@ -1015,6 +1026,7 @@ public partial class LoginManager : MonoBehaviour
     {
         if (isLoggedIn == true)
         {
+            fbApiRetried = false;
             FB.API("/me?fields=id,first_name,last_name,email", HttpMethod.GET, APICallback);
         }
         else
@@ -1026,7 +1038,12 @@ public partial class LoginManager : MonoBehaviour
     {
         if (result.Error != null)
         {
-            FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, APICallback);
+            // Asked again once with other fields; a second error ends the sign-in here.
+            if (!fbApiRetried)
+            {
+                fbApiRetried = true;
+                FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, APICallback);
+            }
         }
         else
         {
@@ -1068,6 +1085,7 @@ public partial class LoginManager : MonoBehaviour
             // Setting the image
             _imageTexture = imageRequest.texture;
         }
+        imageRequest.Dispose();
     }
 
     private void DealWithProfilePicture(ILoginResult result)
@@ -1125,7 +1143,14 @@ public partial class LoginManager : MonoBehaviour
 
         VersionsDataManager.GetInstance().SetJsonString(jsonString);
 
-        if (VersionsDataManager.GetInstance().ClientLastestAndroid != Application.version)
+        // Each platform's newest version is its own.
+        string lastest = VersionsDataManager.GetInstance().ClientLastestAndroid;
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            lastest = VersionsDataManager.GetInstance().ClientLastestIos;
+        }
+
+        if (lastest != Application.version)
         {
             if (null != objUpdatePopup)
             {

@@ -188,14 +188,15 @@ public partial class MainMenuManager : MonoBehaviour
 
 			GameObject normalPrice = newItem.Find("obj_price_normal").gameObject;
 			GameObject cashPrice = newItem.Find("obj_price_cash").gameObject;
-			GameObject adPrice = newItem.Find("obj_price_ad").gameObject;
+			Transform adPriceTrans = newItem.Find("obj_price_ad");
+			GameObject adPrice = adPriceTrans ? adPriceTrans.gameObject : null;
 			GameObject buyTypeObj = newItem.Find("obj_buy_type").gameObject;
 
 			cashPrice.SetActive(false);
 			normalPrice.SetActive(false);
 			buyTypeObj.SetActive(false);
-			// obj_price_ad is checked because it may be absent from the prefab. UpdateAdPrice is
-			// still called with it when it is missing.
+			// obj_price_ad is checked because it may be absent from the prefab; its count is then
+			// not shown.
 			if (adPrice)
 			{
 				adPrice.SetActive(false);
@@ -211,11 +212,11 @@ public partial class MainMenuManager : MonoBehaviour
 				if (adPrice)
 				{
 					adPrice.SetActive(true);
+					UpdateAdPrice(adPrice);
 				}
 				// Advertisement items hide the amount label; UpdateItemAmount runs later and may
 				// change it again.
 				newItem.Find("obj_item_amount").gameObject.SetActive(false);
-				UpdateAdPrice(adPrice);
 			}
 			else
 			{
@@ -553,8 +554,8 @@ public partial class MainMenuManager : MonoBehaviour
 			return;
 		}
 		// Digits are reversed, so indexArray[0] is the last digit. The sprite slot i shows
-		// indexArray[i - mod], which makes the rightmost slot of the run hold the first digit of
-		// the reversed array.
+		// indexArray[mod + indexAmount - 1 - i], which makes the rightmost slot of the run hold the
+		// first digit of the reversed array, and the number reads left to right.
 		char[] indexArray = index.ToString().ToCharArray();
 
 		Array.Reverse(indexArray);
@@ -592,7 +593,7 @@ public partial class MainMenuManager : MonoBehaviour
 				}
 				else
 				{
-					item.Find("obj_rank_num/obj_num_single/spr_num_" + i).GetComponent<UISprite>().spriteName = "img_rankingnum1_0" + indexArray[i - mod];
+					item.Find("obj_rank_num/obj_num_single/spr_num_" + i).GetComponent<UISprite>().spriteName = "img_rankingnum1_0" + indexArray[mod + indexAmount - 1 - i];
 				}
 			}
 		}
@@ -607,7 +608,7 @@ public partial class MainMenuManager : MonoBehaviour
 				}
 				else
 				{
-					item.Find("obj_rank_num/obj_num_double/spr_num_" + i).GetComponent<UISprite>().spriteName = "img_rankingnum1_0" + indexArray[i - mod];
+					item.Find("obj_rank_num/obj_num_double/spr_num_" + i).GetComponent<UISprite>().spriteName = "img_rankingnum1_0" + indexArray[mod + indexAmount - 1 - i];
 				}
 			}
 		}
@@ -785,8 +786,8 @@ public partial class MainMenuManager : MonoBehaviour
 		RankingResultData data = obj.GetComponent<ValueObject>().ObjValue as RankingResultData;
 		if (data != null)
 		{
-			// Reset true means the gift can be sent again. Otherwise a popup shows the hour
-			// difference from ResetTime instead of sending a request.
+			// Reset true means the gift can be sent again. Otherwise a popup shows the hours left
+			// until ResetTime instead of sending a request.
 			if (data.Reset == true)
 			{
 				JSONClass requestData = new JSONClass();
@@ -800,9 +801,8 @@ public partial class MainMenuManager : MonoBehaviour
 			else
 			{
 				string msg = TextLoadManager.GetInstance().LocaleText("~giftballalarmfail");
-				// Only hours are compared, so the result ignores minutes and dates and can be
-				// negative across midnight.
-				int subTime = DateTime.Now.Hour - data.ResetTime.Hour;
+				// The whole hours left until ResetTime, across midnight and days too.
+				int subTime = (int)(data.ResetTime - DateTime.Now).TotalHours;
 				MakePopup<PopupAlarm>(string.Format(msg, subTime));
 			}
 		}
@@ -831,7 +831,7 @@ public partial class MainMenuManager : MonoBehaviour
 			else
 			{
 				string msg = TextLoadManager.GetInstance().LocaleText("~giftballalarmfail");
-				int subTime = DateTime.Now.Hour - data.ResetTime.Hour;
+				int subTime = (int)(data.ResetTime - DateTime.Now).TotalHours;
 				MakePopup<PopupAlarm>(string.Format(msg, subTime));
 			}
 		}

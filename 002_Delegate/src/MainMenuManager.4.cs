@@ -699,6 +699,8 @@ public partial class MainMenuManager : MonoBehaviour {
 					if(UserDataManager.GetInstance().AdCount > MAX_AD_COUNT) {
 						isInapp = false;
 						SetBtnTouchable(false);
+						// Closing the notice gives the touch back.
+						this.MakePopup<PopupAlarm>(TextLoadManager.GetInstance().LocaleText("~NEEDERRORMESSAGE"));
 						return;
 					}
 					// The loading panel stays up until the reward is granted or the ad is closed,

@@ -312,7 +312,9 @@ public partial class MainMenuManager : MonoBehaviour
 	{
 		if (statusCode != (int)Global.ErrorCode.OK) 
 		{
-			mbEmblemEndAck = false;
+			// The refused request is not sent again each frame: the flag stays set until the
+			// emblem is shown again (UpdateCharInfoUI).
+			mbEmblemEndAck = true;
 			return;
 		}
 		
@@ -504,7 +506,7 @@ public partial class MainMenuManager : MonoBehaviour
 	void GameReadyAck(NBPBaseRecv nbr)
 	{
 		btnUserReady.isEnabled = false;
-		btnUserReady.target.spriteName = btnEnemyReady.pressedSprite;
+		btnUserReady.target.spriteName = btnUserReady.pressedSprite;
 		btnUserReady.target.MakePixelPerfect();
 	}
 	
@@ -637,7 +639,7 @@ public partial class MainMenuManager : MonoBehaviour
 		// this player's own entry and page 1 holds the list.
 		kakaoObject["_class"] = (myData.LeagueRank -1).ToString();
 		WebNetworkUtil.requestWithString("totalrank", kakaoObject.ToString(), this, new WebNetworkUtil.webNetworkCallback(WeakMyRankCallback),mLoadingPanel);
-		myData = TotalRankingLoadManager.GetInstance().RankMy;
+		myData = WeakRankingLoadManager.GetInstance().RankMy;
 		kakaoObject["page"] = "1";
 		kakaoObject["type"] = "1";
 		kakaoObject["_class"] = (myData.LeagueRank -1).ToString();

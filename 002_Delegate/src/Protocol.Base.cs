@@ -59,7 +59,9 @@ public class Sequence
 	}
 	public static bool operator==(Sequence seq1, Sequence seq2)
 	{
-		return seq1.mValue == seq2.mValue;	
+		if(object.ReferenceEquals(seq1, null))
+			return object.ReferenceEquals(seq2, null);
+		return seq1.Equals(seq2);	
 	}
 	
 	public static Sequence operator++(Sequence seq)
@@ -71,7 +73,7 @@ public class Sequence
 	
 	public static bool operator!=(Sequence seq1, Sequence seq2)
 	{
-		return seq1.mValue != seq2.mValue;	
+		return !(seq1 == seq2);	
 	}
 	public static Sequence operator+(Sequence seq, int arg)
 	{

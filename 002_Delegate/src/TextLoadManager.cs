@@ -108,8 +108,8 @@ public class TextLoadManager
                 break;
             case 4:
             case 5:
-                // 4123 looks up "~shopintro4000".
-                text = LocaleText("~shopintro" + ((index / 1000) * 1000));
+                // 4123 looks up "~shopintro4000", one text for the range, with the amount in it.
+                text = string.Format(LocaleText("~shopintro" + ((index / 1000) * 1000)), amount);
                 break;
             case 6:
             case 7:

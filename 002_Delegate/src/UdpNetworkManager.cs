@@ -430,9 +430,10 @@ public class UdpNetworkManager
 		}
 		IsLoopSend = false;
 		// Reached only when every send went unanswered. A disconnect callback takes precedence
-		// over the popup.
+		// over the popup. The loop is over, so a later LoopSendPacket starts a new one.
 		if(loopTime < 1)
 		{
+			loopSended = false;
 			if(disconnect != null)
 			{
 				disconnect();
@@ -455,8 +456,6 @@ public class UdpNetworkManager
 		MethodInfo info = type.GetMethod("LoopSendPacket", new Type[]{typeof(MonoBehaviour), Type.MakeGenericMethodParameter(0), typeof(float), typeof(Transform), typeof(DisconnectCallback)});
 		MethodInfo result = info.MakeGenericMethod(new Type[]{currentLoopType});
 		object[] args = new object[]{currentUnityClass, currentLoopPacket, currentLoopSec, currentTransform, disconnect};
-		// The unanswered loop left loopSended set, which would only add sends to a finished loop.
-		loopSended = false;
 		result.Invoke(this, args);
 	}
 

@@ -454,8 +454,9 @@ public class UserDataManager
     public void EquipThisChar(CharacterType type)
     {
         // currentChar is set even when the type is not in boughtCharList. In that case
-        // mSelectedCharIndex keeps its previous value.
+        // mSelectedCharIndex is -1, as for NONE.
         currentChar = type;
+        mSelectedCharIndex = -1;
         if (currentChar == CharacterType.NONE)
         {
             mAttackTime = 0;

@@ -185,24 +185,29 @@ public class WebNetworkUtil
         WWW www = new WWW(url);
         yield return www;
         texture.gameObject.SetActive(false);
-        // A zero-length response counts as a failed download, and nothing is written to the cache.
-        if(www.size == 0)
+        // An error status or a zero-length response counts as a failed download, and nothing is
+        // written to the cache.
+        if(www.error != null || www.size == 0)
         {
             disableObj.SetActive(true);
         }
         else
         {
             // Copied into an RGBA32 texture so it can be encoded to PNG. The cached file is
-            // therefore always PNG bytes, whatever the URL's extension.
-            Texture2D tmp_Tex = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGBA32, false);
-            tmp_Tex.SetPixels(0, 0, www.texture.width, www.texture.height, www.texture.GetPixels());
+            // therefore always PNG bytes, whatever the URL's extension. Each read of www.texture
+            // makes a new texture, so it is read once and destroyed after the copy.
+            Texture2D downloaded = www.texture;
+            Texture2D tmp_Tex = new Texture2D(downloaded.width, downloaded.height, TextureFormat.RGBA32, false);
+            tmp_Tex.SetPixels(0, 0, downloaded.width, downloaded.height, downloaded.GetPixels());
             tmp_Tex.Apply();
+            UnityEngine.Object.Destroy(downloaded);
             byte[] bytes = tmp_Tex.EncodeToPNG();
             System.IO.File.WriteAllBytes(Application.temporaryCachePath + "/" + filename, bytes);
             texture.mainTexture = tmp_Tex;
             texture.gameObject.SetActive(true);
             disableObj.SetActive(false);
         }
+        www.Dispose();
     }
     /// <summary>
     /// On a failed download the texture stays hidden and nothing else is shown.
@@ -212,19 +217,22 @@ public class WebNetworkUtil
         WWW www = new WWW(url);
         yield return www;
         texture.gameObject.SetActive(false);
-        if (www.size == 0)
+        if (www.error != null || www.size == 0)
         {
 
         }
         else
         {
-            Texture2D tmp_Tex = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGBA32, false);
-            tmp_Tex.SetPixels(0, 0, www.texture.width, www.texture.height, www.texture.GetPixels());
+            Texture2D downloaded = www.texture;
+            Texture2D tmp_Tex = new Texture2D(downloaded.width, downloaded.height, TextureFormat.RGBA32, false);
+            tmp_Tex.SetPixels(0, 0, downloaded.width, downloaded.height, downloaded.GetPixels());
             tmp_Tex.Apply();
+            UnityEngine.Object.Destroy(downloaded);
             byte[] bytes = tmp_Tex.EncodeToPNG();
             System.IO.File.WriteAllBytes(Application.temporaryCachePath + "/" + filename, bytes);
             texture.mainTexture = tmp_Tex;
             texture.gameObject.SetActive(true);
         }
+        www.Dispose();
     }
 }

@@ -128,6 +128,11 @@ namespace GoogleMobileAds.Api
 			OnAdOpening?.Invoke(this, EventArgs.Empty);
 			OnAdClosed?.Invoke(this, EventArgs.Empty);
 		}
+
+		/// <summary>Releases the ad; nothing is held here.</summary>
+		public void Destroy()
+		{
+		}
 	}
 
 	public class RewardBasedVideoAd

@@ -63,4 +63,17 @@ public class AniSceneTests
 		// All three are used, so the statuses start over and any of them may come next.
 		Assert.Contains(manager.GetSceneDataList(AniSceneNameType.SCENE_BAT), firstRound);
 	}
+
+	[Fact]
+	public void AfterDestroyTheSameSceneFileLoadsAgain()
+	{
+		AniSceneManager manager = new FreshAniSceneManager();
+		List<string> lines = new List<string> { "SCENE_PIT", "SceneStart", Row };
+		manager.SplitData(lines);
+
+		manager.Destroy();
+		manager.SplitData(lines);
+
+		Assert.Equal("Eff_Ball", manager.GetSceneDataList(AniSceneNameType.SCENE_PIT)[0].GetSprName());
+	}
 }

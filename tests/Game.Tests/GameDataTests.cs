@@ -20,6 +20,10 @@ public class GameDataTests
 	{
 	}
 
+	private class FreshTextLoadManager : TextLoadManager
+	{
+	}
+
 	// The server's item table: two time items, a disturbance item, the cost row target and a limited
 	// character (Index below 1000, Type 12).
 	private const string ItemJson = "{\"code\":0,\"data\":["
@@ -107,6 +111,12 @@ public class GameDataTests
 		}
 		Assert.Equal(6, total);
 		Assert.Equal(30, SpecialItemLoadManager.GetInstance().GetItemData(SpecialItemType.BAT_COIN_1).GetItemCost());
+
+		// The 4xxx and 5xxx rows share one intro per range, which holds the row's amount.
+		TextLoadManager texts = new FreshTextLoadManager();
+		texts.SplitData(new List<string> { "~shopintro4000#Holds {0} uses", "~shopintro6000#A gang" });
+		Assert.Equal("Holds 3 uses", texts.ShopIntroLocaleText(4001, 3));
+		Assert.Equal("A gang", texts.ShopIntroLocaleText(6000, 3));
 	}
 
 	[Fact]

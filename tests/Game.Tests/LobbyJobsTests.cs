@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using static TestWorld;
@@ -102,11 +106,43 @@ public class LobbyJobsTests
 		Engine.Run(0.5f);
 	}
 
+	/// <summary>An image server that answers a request with an error status and a page.</summary>
+	private static string RefusingImageServer()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		Task.Run(() =>
+		{
+			using (TcpClient client = listener.AcceptTcpClient())
+			{
+				NetworkStream stream = client.GetStream();
+				stream.Read(new byte[4096], 0, 4096);
+				byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 404 Not Found\r\nContent-Type: text/html\r\nContent-Length: 9\r\nConnection: close\r\n\r\nnot found");
+				stream.Write(reply, 0, reply.Length);
+			}
+			listener.Stop();
+		});
+		return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/photo.png";
+	}
+
 	[Fact]
 	public void EnteringTheLobbyShowsTheServersBallsCoinsCashRecordsAndMail()
 	{
-		// The login's numbers are replaced by the lobby's own resultinfo.
-		EnterLobby(beforeStart: () => UserDataManager.GetInstance().SetCashAmount(999));
+		// The login's numbers are replaced by the lobby's own resultinfo. The profile picture's
+		// server refuses it.
+		string photo = RefusingImageServer();
+		try
+		{
+			EnterLobby(beforeStart: () =>
+			{
+				UserDataManager.GetInstance().SetCashAmount(999);
+				UserDataManager.GetInstance().ImageURL = photo;
+			});
+		}
+		finally
+		{
+			UserDataManager.GetInstance().ImageURL = string.Empty;
+		}
 
 		TestWorld.RunUntil(() => Label(TopBars + "bar_top_cash/label") == "30");
 		Assert.Equal("x5", Label(TopBars + "bar_top_ball/label"));
@@ -118,6 +154,9 @@ public class LobbyJobsTests
 		Assert.Equal("img_resultnum2_00", Sprite(Main + "obj_user_info/obj_win_rate/obj_win/spr_num_3"));
 		Assert.Equal("img_timenum2_00", Sprite(Main + "obj_user_info/obj_win-streak/spr_num_1"));
 		Assert.Equal("img_char_thumb00", Sprite(Main + "obj_user_info/spr_user_photo/spr_char_thum"));
+		// The refused picture is neither shown nor kept.
+		Assert.False(TestWorld.Shows(Main + "obj_user_info/spr_user_photo/tex_char_thum"));
+		Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "photo.png")));
 	}
 
 	[Fact]
@@ -144,7 +183,15 @@ public class LobbyJobsTests
 	[Fact]
 	public void RankingShowsMyBarAndTheRowsOfTheWeekAndOfAllTime()
 	{
-		EnterLobby();
+		// Ten players at least before the lobby asks for the board, for a row with a two-digit rank.
+		EnterLobby(beforeStart: () =>
+		{
+			string query = "{\"SRID\":\"" + UserDataManager.GetInstance().ClientID + "\",\"type\":\"3\",\"page\":\"1\"}";
+			while (Web("totalrank", query).GetProperty("data").GetArrayLength() < 10)
+			{
+				Web("login", "{\"method\":\"guest\",\"srid\":\"\",\"id\":\"\",\"password\":\"\",\"name\":\"\"}");
+			}
+		});
 		string me = UserDataManager.GetInstance().GetCharName();
 
 		Click(Main + "bar_rankTop/btn_toggle_total_ranking");
@@ -154,7 +201,13 @@ public class LobbyJobsTests
 		// The top row is rank 1.
 		Transform first = Find(Main + "Panel_Scroll_Total_Rank").transform.GetChild(0);
 		Assert.Equal("img_rankingnum1_01", first.Find("obj_rank_num/obj_num_single/spr_num_3").GetComponent<UISprite>().spriteName);
+		// The tenth row reads 10, left to right.
+		Transform tenth = Find(Main + "Panel_Scroll_Total_Rank").transform.GetChild(9);
+		Assert.Equal("img_rankingnum1_01", tenth.Find("obj_rank_num/obj_num_double/spr_num_3").GetComponent<UISprite>().spriteName);
+		Assert.Equal("img_rankingnum1_00", tenth.Find("obj_rank_num/obj_num_double/spr_num_4").GetComponent<UISprite>().spriteName);
 
+		// The week's board is that of my league of the week, whatever league the all-time board gave.
+		TotalRankingLoadManager.GetInstance().RankMy.LeagueRank = 2;
 		Click(Main + "bar_rankTop/btn_toggle_friend_ranking");
 		TestWorld.RunUntil(() => Find(Main + "Panel_Scroll_Rank").transform.Cast<Transform>().Any(row => Name(row) == me)
 			&& Label(Main + "bar_user_rank/obj_user_rank/obj_user_info/obj_rank/label_rank_point") != null);
@@ -212,10 +265,20 @@ public class LobbyJobsTests
 		Click(Popup + "btn_confirm");
 		Assert.Equal("txt_cancel_kr", Sprite(Info + "obj_character/btn_buy_or_equip/spr_text"));
 		Assert.Equal("img_infoicon02", Sprite(Info + "obj_my_info/Panel_Scroll_Char/pre_character(Clone)/anchor/spr_char_type"));
+		// Back home, the coach blinks.
+		const string Eye = Main + "spr_character/spr_close_eye";
+		Click(Com + "Anchor_Top_Left/btn_home");
+		TestWorld.RunUntil(() => TestWorld.Shows(Eye));
+		Assert.StartsWith("img_char_eye_a", Sprite(Eye));
+		Click(Com + "Anchor_Bottom_Left/btn_info");
+		Click(Info + "obj_my_info/btn_toggle_coach");
+		Click(Info + "obj_my_info/Panel_Scroll_Char", 0);
 
 		Click(Info + "obj_character/btn_buy_or_equip");
 		TestWorld.RunUntil(() => Sprite(Info + "obj_character/btn_buy_or_equip/spr_text") == "txt_buy_kr");
 		Assert.Equal(CharacterType.NONE, UserDataManager.GetInstance().GetCurrentEquippedChar());
+		// No coach is looked up for the coach timer any more.
+		Assert.Null(UserDataManager.GetInstance().GetEquipCharObject());
 
 		// No character chosen now: the button offers the shop's first character.
 		Click(Info + "obj_character/btn_buy_or_equip");
@@ -348,6 +411,15 @@ public class LobbyJobsTests
 		Assert.Equal("x6", Label(TopBars + "bar_top_ball/label"));
 		Assert.Equal(1, UserDataManager.GetInstance().AdCount);
 		Assert.False(TestWorld.Shows("mLoadingPanel"));
+		Click(Popup + "btn_confirm");
+
+		// Past the day's ads the buy is refused with a notice, whose confirm gives the menu back.
+		UserDataManager.GetInstance().AdCount = 16;
+		Click("anchor/Panel_Shop/btn_buy");
+		WaitFor<PopupAlarm>();
+		Click(Popup + "btn_confirm");
+		Assert.Equal("x6", Label(TopBars + "bar_top_ball/label"));
+		Click(Com + "Anchor_Bottom_Left/btn_shop");
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Text.Json;
 using RUDP;
@@ -66,16 +65,6 @@ public class LobbyMatchJobsTests
 	{
 		TextLoadManager text = TextLoadManager.GetInstance();
 		text.SplitData(keys.Where(k => text.LocaleText(k) == string.Empty).Select(k => k + "#" + k.TrimStart('~')).ToList());
-	}
-
-	private static JsonElement Web(string path, string json)
-	{
-		using (HttpClient http = new HttpClient())
-		{
-			FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { { "data", json } });
-			string reply = http.PostAsync("http://127.0.0.1:" + TestWorld.Server.WebPort + "/" + path, form).Result.Content.ReadAsStringAsync().Result;
-			return JsonDocument.Parse(reply).RootElement.GetProperty("data");
-		}
 	}
 
 	/// <summary>A second player of the relay: a raw connection speaking the game's packets.</summary>

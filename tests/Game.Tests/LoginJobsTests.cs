@@ -324,6 +324,21 @@ public class LoginJobsTests
 
 			Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Util.MakeAssetsBundlePath("test_bundle_2")));
 			Assert.False(File.Exists(Util.MakeAssetsBundlePath("test_bundle_1")));
+
+			// A download that fails stops the load at the network error, login hidden; yes loads again.
+			AssetsBundleInfoLoadManager.GetInstance().SplitData(new List<string> { "other_bundle#1" });
+			login.objDataLoadBar.SetActive(true);
+			login.objLoginBtn.SetActive(false);
+			login.CheckDownLoadAssetsBundle();
+			TestWorld.RunUntil(() => TestWorld.Shows(Popup + "btn_yes"));
+			Assert.False(login.objLoginBtn.activeSelf);
+			Assert.True(login.objDataLoadBar.activeSelf);
+
+			File.WriteAllBytes(Util.MakeDownLoadAssetsBundlePath("other_bundle"), new byte[] { 4 });
+			TestWorld.Type("click " + Popup + "btn_yes");
+			TestWorld.RunUntil(() => !login.objDataLoadBar.activeSelf);
+			Assert.True(login.objLoginBtn.activeSelf);
+			Assert.Equal(new byte[] { 4 }, File.ReadAllBytes(Util.MakeAssetsBundlePath("other_bundle_1")));
 		}
 		finally
 		{

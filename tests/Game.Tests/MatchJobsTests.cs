@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json;
@@ -59,7 +58,7 @@ public class MatchJobsTests : IDisposable
 
 	/// <summary>
 	/// A data folder holding the files of the tables the match reads, with test rows in the shape
-	/// their parsers read (the decoder hands a line back unchanged); the others load empty. The
+	/// their parsers read (the decoder hands a line back unchanged); the others are empty. The
 	/// match's own scenes outlast a turn, the others take half a second. Mission i pays 100 + i coins;
 	/// coach CHAR_03 says "att TYPE 2" / "def TYPE 2".
 	/// </summary>
@@ -68,6 +67,16 @@ public class MatchJobsTests : IDisposable
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Application.streamingAssetsPath = Path.Combine(folder, "StreamingAssets");
 		Dictionary<string, IEnumerable<string>> files = new Dictionary<string, IEnumerable<string>>();
+		foreach (string table in new[] { "Text", "Image", "RankPoint", "Reward" })
+		{
+			files[Util.MakeItemDataPath(table)] = new string[0];
+		}
+		files[Util.MakeAniDataPath("Spr_Character_Man")] = new string[0];
+		files[Util.MakeAniDataPath("Obj_Lens_Flare")] = new string[0];
+		foreach (string bundles in new[] { "CharacterAniAssetsBundle", "EffectAssetsBundle" })
+		{
+			files[Util.MakeAssetsBundleInfoDataPath(bundles)] = new string[0];
+		}
 		foreach (AniSceneNameType scene in Enum.GetValues(typeof(AniSceneNameType)))
 		{
 			files[Util.MakeAniDataPath(scene.ToString())] = new[] { scene.ToString(), "SceneStart", SceneRow(scene <= AniSceneNameType.SCENE_DEF_D ? 3600 : 30) };
@@ -286,16 +295,6 @@ public class MatchJobsTests : IDisposable
 		return Enumerable.Range(0, 10).Where(d => !master.GetEnemyNums().Contains(d)).Take(3).ToArray();
 	}
 
-	private static JsonElement Web(string path, string json)
-	{
-		using (HttpClient http = new HttpClient())
-		{
-			FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { { "data", json } });
-			string reply = http.PostAsync("http://127.0.0.1:" + TestWorld.Server.WebPort + "/" + path, form).Result.Content.ReadAsStringAsync().Result;
-			return JsonDocument.Parse(reply).RootElement.GetProperty("data");
-		}
-	}
-
 	[Fact]
 	public void TheMatchWaitsInTheLoadingSceneUntilTheTablesHaveLoaded()
 	{
@@ -411,13 +410,14 @@ public class MatchJobsTests : IDisposable
 		Assert.True(UITouch.Click(bats.GetChild(2).gameObject));
 		Assert.Equal(250, UserDataManager.GetInstance().GetCoinAmount());
 
-		// A default bat is paid with coins; its clip adds its seconds to the clock; one item a turn.
+		// A default bat is paid with coins; its clip adds its seconds to the clock; the default
+		// group is spent for the turn, the stocked bat is not.
 		float before = master.GetLastTime();
 		Assert.True(UITouch.Click(bats.GetChild(1).gameObject));
 		Assert.Equal(50, UserDataManager.GetInstance().GetCoinAmount());
 		Assert.Equal("50", Label(Panels + "Panel_Com/Anchor_Top_Left/label_user_coin"));
 		Assert.All(bats.Cast<Transform>(), b => Assert.False(b.GetComponent<UIButton>().isEnabled));
-		Assert.Equal(new[] { true, true, true, true }, crossed());
+		Assert.Equal(new[] { true, true, true, false }, crossed());
 		Play(() => GameObject.FindGameObjectWithTag("TimeItemNum") == null && GameObject.FindGameObjectWithTag("TimeItemBallOrBat") == null, stallPc: true);
 		Assert.InRange(master.GetLastTime(), (int)before + 3 - 0.1f, (int)before + 3);
 
@@ -631,6 +631,49 @@ public class MatchJobsTests : IDisposable
 		Assert.Equal(new[] { 1, 1, 0 }, Counts(result));
 	}
 
+	[Fact]
+	public void StoppingTheOpponentsTurnStopsItsPicksComingIn()
+	{
+		ResetTables();
+		TestWorld.Begin("game_scene");
+		GameManagerMaster master = Master;
+		EnemyDataManager enemy = EnemyDataManager.GetInstance();
+		enemy.RemoveSelectNum();
+		enemy.PlayMatch(master);
+		enemy.SelectNum(4);
+		Engine.Run(1f);
+		int shown = master.GetCurrentEnemySelectedNumCnt();
+
+		enemy.StopPlayAction(master);
+		enemy.SelectNum(7);
+		Engine.Run(1f);
+
+		Assert.Equal(shown, master.GetCurrentEnemySelectedNumCnt());
+	}
+
+	[Fact]
+	public void AForcedFinishDuringTheReachCardsPutsThemAwayAndEndsTheirSound()
+	{
+		ResetTables();
+		TestWorld.Begin("game_scene");
+		// The main camera's listener, which the looping card sound is played on.
+		new GameObject("Main Camera").AddComponent<AudioListener>();
+		GameManagerAni ani = Master.mgrAni;
+		GameObject cards = ani.mPanel.transform.Find("obj_card_ani").gameObject;
+		Func<bool> cardSound = () => UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Any(s => s.loop);
+		ani.mPanel.SetActive(true);
+		ani.CallbackPlayCardBeginAni();
+		Engine.Run(1f);
+		Assert.True(cards.activeInHierarchy);
+		Assert.True(cardSound());
+
+		ani.FinishAni();
+		Engine.Frame();
+
+		Assert.False(cards.activeSelf);
+		Assert.False(cardSound());
+	}
+
 	/// <summary>A second player on the relay: a raw connection speaking the game's packets.</summary>
 	private sealed class RelayClient : IDisposable
 	{
@@ -665,9 +708,13 @@ public class MatchJobsTests : IDisposable
 	/// An online match: another player, a raw relay connection, meets the guest in the ready room,
 	/// both get ready, and the match is at the number pad.
 	/// </summary>
-	private static RelayClient StartOnlineMatch()
+	private static RelayClient StartOnlineMatch(Action inLobby = null)
 	{
 		EnterLobby();
+		if (inLobby != null)
+		{
+			inLobby();
+		}
 		string other = Web("login", "{\"method\":\"guest\",\"srid\":\"\",\"id\":\"\",\"password\":\"\",\"name\":\"\"}").GetProperty("SRID").GetString();
 		TestWorld.RunUntil(() => UITouch.Click(Program.Find("anchor/Panel_Main/obj_user_info/btn_start")));
 		Click("anchor/Panel_Popup_VS/btn_multi");
@@ -808,6 +855,47 @@ public class MatchJobsTests : IDisposable
 			Play(() => Showing(Finish + "obj_game_over/btn_close"));
 			Assert.Equal("img_result_lose", Sprite(Finish + "obj_game_over/spr_winOrLose"));
 			Assert.Equal("img_numcard01_08", Sprite(Finish + "obj_game_over/obj_enemyNums/obj_num2/spr_num2"));
+		}
+	}
+
+	[Fact]
+	public void OnlineADisturbanceItemIsTakenWhenTheRelayConfirmsItAndComesBackWhenItsActivityIsOver()
+	{
+		List<SpecialItem> bought = UserDataManager.GetInstance().GetBoughtItems();
+		using (StartOnlineMatch(() => { bought.Add(new NWSpcialItem { Type = 1012, Amount = 1 }.Item); bought.Add(new NWSpcialItem { Type = 1013, Amount = 2 }.Item); }))
+		{
+			// The relay's answers: the numbers are in and the opponent attacks first.
+			Pick(1, 2, 3);
+			NBPRecvGamePlayball playball = new NBPRecvGamePlayball
+			{
+				m_type = (ushort)PacketType.PACKET_GAME_PLAYBALL_ACK, m_size = 30, m_first_xluuid = EnemyDataManager.GetInstance().UUID,
+				m_mission = 1, m_first = 0, m_enemynum = new byte[] { 7, 8, 9 },
+			};
+			UdpNetworkManager.GetInstance().RecvEvent(PacketType.PACKET_GAME_PLAYBALL_ACK, playball.GetBytes());
+			Play(() => UdpNetworkManager.GetInstance().LastSendPacketType == PacketType.PACKET_PLAY_TIME_CHECK_REQ);
+			NBPRecvPlayTimeCheck timeCheck = new NBPRecvPlayTimeCheck { m_type = (ushort)PacketType.PACKET_PLAY_TIME_CHECK_ACK, m_size = 8 };
+			UdpNetworkManager.GetInstance().RecvEvent(PacketType.PACKET_PLAY_TIME_CHECK_ACK, timeCheck.GetBytes());
+			Play(() => Defending() && Showing(Panels + "Panel_Com/Anchor_Bottom/node_move_bottom/spr_disturbance_item_bg/pre_ingame_item(Clone)"));
+			Transform bar = Program.Find(Panels + "Panel_Com/Anchor_Bottom/node_move_bottom/spr_disturbance_item_bg").transform;
+			Func<int, bool> usable = i => bar.GetChild(i).GetComponent<UIButton>().isEnabled;
+
+			// The last gang goes once the relay confirms it; the lights stay usable.
+			Assert.True(UITouch.Click(bar.GetChild(0).gameObject));
+			Assert.Equal(PacketType.PACKET_PLAY_ITEM_USE_REQ, UdpNetworkManager.GetInstance().LastSendPacketType);
+			UdpNetworkManager.GetInstance().RecvEvent(PacketType.PACKET_PLAY_ITEM_USE_ACK, new NBPRecvPlayItemUse { m_type = (ushort)PacketType.PACKET_PLAY_ITEM_USE_ACK, m_size = 12, m_item_index = 1012 }.GetBytes());
+			Engine.Frame();
+			Engine.Frame();
+			Assert.Equal(1, bar.childCount);
+			Assert.True(usable(0));
+
+			// A light is used; the relay ends its activity and it can be used again.
+			Assert.True(UITouch.Click(bar.GetChild(0).gameObject));
+			UdpNetworkManager.GetInstance().RecvEvent(PacketType.PACKET_PLAY_ITEM_USE_ACK, new NBPRecvPlayItemUse { m_type = (ushort)PacketType.PACKET_PLAY_ITEM_USE_ACK, m_size = 12, m_item_index = 1013 }.GetBytes());
+			Engine.Frame();
+			Assert.False(usable(0));
+			UdpNetworkManager.GetInstance().RecvEvent(PacketType.PACKET_ACTIVITY_ITEM_OVER_ACK, new NBPRecvActivityItemOver { m_type = (ushort)PacketType.PACKET_ACTIVITY_ITEM_OVER_ACK, m_size = 12, m_index = 1013 }.GetBytes());
+			Engine.Frame();
+			Assert.True(usable(0));
 		}
 	}
 

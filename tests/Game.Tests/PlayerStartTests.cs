@@ -17,4 +17,21 @@ public class PlayerStartTests
 		Assert.Contains("objGuestBtn", screen);
 		Assert.Contains("webview ", screen);
 	}
+
+	/// <summary>The game goes back to the login screen, e.g. to log in with a linked account.</summary>
+	[Fact]
+	public void ALoginScreenLoadedAgainKeepsTheFirstAdManagerWithItsBanner()
+	{
+		TestWorld.Begin();
+		TestWorld.RunUntil(() => TestWorld.Shows("objGuestBtn"));
+		AdmobManager ads = AdmobManager.instance;
+
+		Application.LoadLevel("login_scene");
+		Engine.Frame();
+		TestWorld.RunUntil(() => TestWorld.Shows("objGuestBtn"));
+
+		Assert.Same(ads, AdmobManager.instance);
+		Assert.True(AdmobManager.instance != null);
+		AdmobManager.instance.ShowBanner();
+	}
 }

@@ -264,6 +264,58 @@ public class ProtocolTests
 	}
 
 	[Fact]
+	public void AfterAnUnansweredLoopHandsOverToItsCallbackALaterLoopSendsAgain()
+	{
+		TcpListener relay = StartRelay();
+		DonRemoveManager owner = ResetNetwork(relay).AddComponent<DonRemoveManager>();
+		UdpNetworkManager udp = UdpNetworkManager.GetInstance();
+		using (Socket server = BindAndAccept(udp, relay))
+		{
+			int handedOver = 0;
+			NBPPlayTimeCheck packet = udp.CreateBasePacket<NBPPlayTimeCheck>(PacketType.PACKET_PLAY_TIME_CHECK_REQ);
+			udp.LoopSendPacket(owner, packet, 0.1f, null, delegate { handedOver++; });
+			Engine.Run(2f);
+			ReadPacket(server, 23 * UdpNetworkManager.TIME_CHECK_LOOP_COUNT);
+			Assert.Equal(1, handedOver);
+
+			udp.LoopSendPacket(owner, packet, 0.1f, null, delegate { handedOver++; });
+
+			ReadPacket(server, 23);
+			Engine.Run(2f);
+			Assert.Equal(2, handedOver);
+		}
+		udp.Unbind();
+		relay.Stop();
+	}
+
+	[Fact]
+	public void ServerHeaderInNetworkByteOrderGivesItsSizeTypeAndErrorCode()
+	{
+		NBPBaseRecv header = new NBPBaseRecv();
+
+		header.SetServerPacket(new byte[] { 0, 0, 0, 30, 0, (byte)PacketType.PACKET_PLAY_ITEM_USE_ACK, 0, 5 });
+
+		Assert.Equal(30, header.m_size);
+		Assert.Equal(PacketType.PACKET_PLAY_ITEM_USE_ACK, (PacketType)header.m_type);
+		Assert.Equal(5, header.m_error_code);
+	}
+
+	[Fact]
+	public void SequencesAndBitFieldsCompareWithNullWithoutThrowing()
+	{
+		Sequence none = null;
+		BitField noBits = null;
+
+		Assert.False(new Sequence(7) == none);
+		Assert.True(new Sequence(7) != none);
+		Assert.True(none == null);
+		Assert.True(new Sequence(7) == new Sequence(7));
+		Assert.False(RUDPHelper.ACK == noBits);
+		Assert.True(RUDPHelper.ACK != noBits);
+		Assert.True(RUDPHelper.ACK == new BitField(0x40));
+	}
+
+	[Fact]
 	public void SequenceRangeWrapsPast65535()
 	{
 		Sequence start = new Sequence(65530);

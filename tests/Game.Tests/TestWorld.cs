@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Http;
 using System.Reflection;
+using System.Text.Json;
 using System.Threading;
 using UnityEngine;
 
@@ -105,5 +108,16 @@ public static class TestWorld
 	public static bool Shows(string path)
 	{
 		return Program.Find(path) != null;
+	}
+
+	/// <summary>A request to the server stand-in, as another device would send it; answers its data.</summary>
+	public static JsonElement Web(string path, string json)
+	{
+		using (HttpClient http = new HttpClient())
+		{
+			FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { { "data", json } });
+			string reply = http.PostAsync("http://127.0.0.1:" + Server.WebPort + "/" + path, form).Result.Content.ReadAsStringAsync().Result;
+			return JsonDocument.Parse(reply).RootElement.GetProperty("data");
+		}
 	}
 }

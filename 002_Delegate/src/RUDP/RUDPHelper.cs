@@ -254,16 +254,17 @@ namespace RUDP
 		public virtual  void SetServerPacket(byte[] bytes)
 		{
 			// The branch is chosen by host byte order. The big-endian branch reads the bytes
-			// exactly as they arrive.
+			// exactly as they arrive. Reversing the whole header reverses the field order too:
+			// the error code comes first, then the type, then the size.
 			if( BitConverter.IsLittleEndian )
 			{
 				var ArrayFirst64byte = Util.SubArray<byte>(bytes, 0 , SizeOfForType());
 				
 				Array.Reverse( ArrayFirst64byte );
 				
-				this.m_size 	=	(int)BitConverter.ToUInt32(ArrayFirst64byte, 0);
-				this.m_type	=	BitConverter.ToUInt16(ArrayFirst64byte, 4);
-				this.m_error_code	=	BitConverter.ToUInt16(ArrayFirst64byte, 6);
+				this.m_size 	=	(int)BitConverter.ToUInt32(ArrayFirst64byte, 4);
+				this.m_type	=	BitConverter.ToUInt16(ArrayFirst64byte, 2);
+				this.m_error_code	=	BitConverter.ToUInt16(ArrayFirst64byte, 0);
 			}else{
 
 				//ArrayFirst64byte 안만들어도 됨 
@@ -343,9 +344,9 @@ namespace RUDP
 			// Built only so mUUID can be replaced below.
 			m_player_id = new XLUUID(string.Empty);
 
-			// Copies everything after the 8-byte header into the id, including any trailing flag
-			// byte; m_flag is not set on this path.
-			m_player_id.mUUID = 	Util.SubArray<byte>(bytes, NBPBaseRecv.SizeOfForType() , bytes.Length - NBPBaseRecv.SizeOfForType() );
+			// The id follows the 8-byte header, and the flag byte follows the id.
+			m_player_id.mUUID = 	Util.SubArray<byte>(bytes, NBPBaseRecv.SizeOfForType() , XLUUID.XLUUID_SHA1_SIZE );
+			m_flag = bytes[NBPBaseRecv.SizeOfForType() + XLUUID.XLUUID_SHA1_SIZE];
 		}
 
 		
@@ -385,7 +386,7 @@ namespace RUDP
 
 			m_flag = Bytes[pos];
 			
-			return pos + XLUUID.XLUUID_SHA1_SIZE +1;
+			return pos + 1;
 		}
     };
 	
@@ -438,7 +439,7 @@ namespace RUDP
 			
 			int memberLen = 	sizeof(Byte) * 5;
 			
-			int resultLen = baseLen + XluuidLen + selectNumberLen+memberLen + 5;
+			int resultLen = baseLen + XluuidLen + selectNumberLen+memberLen;
 			
 			byte[] resultBytes	 = new byte[resultLen];
 			
