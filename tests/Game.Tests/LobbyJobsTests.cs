@@ -189,7 +189,7 @@ public class LobbyJobsTests
 			string query = "{\"SRID\":\"" + UserDataManager.GetInstance().ClientID + "\",\"type\":\"3\",\"page\":\"1\"}";
 			while (Web("totalrank", query).GetProperty("data").GetArrayLength() < 10)
 			{
-				Web("login", "{\"method\":\"guest\",\"srid\":\"\",\"id\":\"\",\"password\":\"\",\"name\":\"\"}");
+				NewGuest();
 			}
 		});
 		string me = UserDataManager.GetInstance().GetCharName();

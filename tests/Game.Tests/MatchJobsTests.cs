@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json;
 using RUDP;
@@ -674,31 +673,6 @@ public class MatchJobsTests : IDisposable
 		Assert.False(cardSound());
 	}
 
-	/// <summary>A second player on the relay: a raw connection speaking the game's packets.</summary>
-	private sealed class RelayClient : IDisposable
-	{
-		private readonly TcpClient tcp = new TcpClient("127.0.0.1", TestWorld.Server.RelayPort);
-		private readonly string srid;
-
-		public RelayClient(string srid)
-		{
-			this.srid = srid;
-		}
-
-		public void Send(PacketType type)
-		{
-			NBPBase packet = new NBPBase { m_xluuid = new XLUUID(srid), m_type = (ushort)type };
-			packet.m_size = packet.SizeOf();
-			byte[] bytes = Util.SerializeToRaw(packet);
-			tcp.GetStream().Write(bytes, 0, bytes.Length);
-		}
-
-		public void Dispose()
-		{
-			tcp.Close();
-		}
-	}
-
 	private static string Me
 	{
 		get { return "{\"SRID\":\"" + UserDataManager.GetInstance().ClientID + "\"}"; }
@@ -715,7 +689,7 @@ public class MatchJobsTests : IDisposable
 		{
 			inLobby();
 		}
-		string other = Web("login", "{\"method\":\"guest\",\"srid\":\"\",\"id\":\"\",\"password\":\"\",\"name\":\"\"}").GetProperty("SRID").GetString();
+		string other = NewGuest().GetProperty("SRID").GetString();
 		TestWorld.RunUntil(() => UITouch.Click(Program.Find("anchor/Panel_Main/obj_user_info/btn_start")));
 		Click("anchor/Panel_Popup_VS/btn_multi");
 		TestWorld.RunUntil(() => UdpNetworkManager.GetInstance().LastRecvPacketType == PacketType.PACKET_ALIVE_ACK);

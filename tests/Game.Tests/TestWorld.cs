@@ -120,4 +120,10 @@ public static class TestWorld
 			return JsonDocument.Parse(reply).RootElement.GetProperty("data");
 		}
 	}
+
+	/// <summary>A new guest player on the server stand-in, as another device logs in; answers its data.</summary>
+	public static JsonElement NewGuest()
+	{
+		return Web("login", "{\"method\":\"guest\",\"srid\":\"\",\"id\":\"\",\"password\":\"\",\"name\":\"\"}");
+	}
 }
