@@ -1,5 +1,5 @@
 // Stand-in for the Boo runtime (Boo.Lang.Runtime) that UnityScript code compiles against: only the
-// string + value operator that the decompiled mainLogoJS.cs calls, as plain concatenation.
+// string + value operator that mainLogoJS.cs calls, as plain concatenation.
 namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices

@@ -1,5 +1,5 @@
 // Stand-in for the UnityScript runtime's built-in functions (UnityScript.Lang.UnityBuiltins): only
-// parseFloat of an int, which the decompiled mainLogoJS.cs calls.
+// parseFloat of an int, which mainLogoJS.cs calls.
 namespace UnityScript.Lang
 {
 	public static class UnityBuiltins
