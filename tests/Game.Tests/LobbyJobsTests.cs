@@ -12,7 +12,7 @@ using Xunit;
 using static TestWorld;
 
 /// <summary>
-/// The lobby's menus (issue 13: entering the lobby, ball recharge, ranking, my info, characters,
+/// The lobby's menus (entering the lobby, ball recharge, ranking, my info, characters,
 /// shop, gacha, daily event, tutorial, coach and emblem expiry): a new guest logs in through the
 /// login screen and the lobby talks to the server stand-in. The panels that wait for the hidden data
 /// tables are built as DataLoadManager.Update builds them once the tables have loaded; the tutorial's

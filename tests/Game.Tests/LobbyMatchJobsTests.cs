@@ -8,7 +8,7 @@ using Xunit;
 using static TestWorld;
 
 /// <summary>
-/// The lobby's popups, options and match start (issue 13), through the Player's scene data against
+/// The lobby's popups, options and match start, through the Player's scene data against
 /// the server stand-in: mailbox, missions, options, coupon, review, and the three ways into a match.
 /// </summary>
 [Collection("Engine")]

@@ -10,7 +10,7 @@ using Xunit;
 using static TestWorld;
 
 /// <summary>
-/// Start-up and login (issue 12): login_scene as the Player builds it, against the server stand-in.
+/// Start-up and login: login_scene as the Player builds it, against the server stand-in.
 /// The popups' texts come from the hidden text table; the rows a test needs are given here.
 /// </summary>
 [Collection("Engine")]
