@@ -66,8 +66,8 @@ public class AIInputStepData
     {
         // Copies the first three entries, so later changes to the caller's array do not alter the
         // stored condition; nums must hold at least three values.
-        mStepConditionNum = new int[3];
-        for (int i = 0; i < 3; i++)
+        mStepConditionNum = new int[Util.NUM_COUNT];
+        for (int i = 0; i < Util.NUM_COUNT; i++)
         {
             mStepConditionNum[i] = nums[i];
         }
@@ -157,7 +157,7 @@ public class AILogic
         inputStrategyStep_4 = -1;
         finishCntStep_5 = -1;
 
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < Util.TOTAL_NUM_COUNT; i++)
         {
             currentTotalRemainNums.Add(i);
         }
@@ -177,8 +177,8 @@ public class AILogic
         tempSaveNum.num = -1;
         currentFindNumsIndex = -1;
         isStepStart = false;
-        currentCompareNums = new int[3];
-        for (int i = 0; i < 3; i++)
+        currentCompareNums = new int[Util.NUM_COUNT];
+        for (int i = 0; i < Util.NUM_COUNT; i++)
         {
             // -1 in slot 0 is how HasCompareNums tells that no compare triple has been picked yet.
             currentCompareNums[i] = -1;
@@ -194,26 +194,26 @@ public class AILogic
     /// </summary>
     public int[] SelectNum()
     {
-        int[] totalIndex = new int[3];
+        int[] inputNums = new int[Util.NUM_COUNT];
         switch (currentInputStep)
         {
             case InputStep.STEP_1_THREE_OUT:
-                totalIndex = CalculateNumStep_1();
+                inputNums = CalculateNumStep_1();
                 break;
             case InputStep.STEP_2_TWO_NUM:
-                totalIndex = CalculateNumStep_2();
+                inputNums = CalculateNumStep_2();
                 break;
             case InputStep.STEP_3_THREE_OUT:
-                totalIndex = CalculateNumStep_3();
+                inputNums = CalculateNumStep_3();
                 break;
             case InputStep.STEP_4_THREE_NUM:
-                totalIndex = CalculateNumStep_4();
+                inputNums = CalculateNumStep_4();
                 break;
             case InputStep.STEP_5_THREE_HR:
-                totalIndex = CalculateNumStep_5();
+                inputNums = CalculateNumStep_5();
                 break;
         }
-        return totalIndex;
+        return inputNums;
     }
     private void SetStep(InputStep step)
     {
@@ -273,7 +273,7 @@ public class AILogic
     /// </summary>
     private int[] CalculateNumStep_1()
     {
-        int[] totalIndex = new int[3];
+        int[] inputNums = new int[Util.NUM_COUNT];
         if(!inputStepDataDic.ContainsKey(currentInputStep))
         {
             AIInputStepData data = new AIInputStepData(currentInputStep);
@@ -296,16 +296,16 @@ public class AILogic
                         tempSaveNum.num = currentCompareNums[currentFindNumsIndex];
                     }
                     NextStep(stepData, stepData.GetLastInputNums());
-                    totalIndex = CalculateNumStep_2();
-                    return totalIndex;
+                    inputNums = CalculateNumStep_2();
+                    return inputNums;
                 }
                 else if (r.GetTotalOu() == 0)
                 {
                     MakeNewTotalRemainList(totalInputList[totalInputList.Count - 1]);
                     SetStep(InputStep.STEP_5_THREE_HR);
                     InitStep();
-                    totalIndex = CalculateNumStep_5();
-                    return totalIndex;
+                    inputNums = CalculateNumStep_5();
+                    return inputNums;
                 }
                 else if(r.GetTotalOu() == 1)
                 {
@@ -323,30 +323,30 @@ public class AILogic
             {
                 currentCompareNums = FindCompareNums();
             }
-            for (int i = 0; i < totalIndex.Length; i++)
+            for (int i = 0; i < inputNums.Length; i++)
             {
-                totalIndex[i] = currentCompareNums[i];
+                inputNums[i] = currentCompareNums[i];
             }
 
             // Replaces one position of the compare triple with the leftover digit; after positions
             // 0, 1 and 2 the stage closes.
-            totalIndex[currentFindNumsIndex] = currentStepRemainNums[0];
+            inputNums[currentFindNumsIndex] = currentStepRemainNums[0];
             if (currentFindNumsIndex == 2)
             {
                 tempSaveNum.num = currentCompareNums[currentFindNumsIndex];
-                NextStep(stepData,totalIndex);
-                totalIndex = CalculateNumStep_2();
-                return totalIndex;
+                NextStep(stepData,inputNums);
+                inputNums = CalculateNumStep_2();
+                return inputNums;
             }
         }
         else
         {
-            totalIndex = GameUtil.SelectRandomNum(currentStepRemainNums);
-            RemoveNumInList(totalIndex, currentStepRemainNums);
+            inputNums = GameUtil.SelectRandomNum(currentStepRemainNums);
+            RemoveNumInList(inputNums, currentStepRemainNums);
         }
-        totalInputList.Add(totalIndex);
-        stepData.SetInputNum(totalIndex);
-        return totalIndex;
+        totalInputList.Add(inputNums);
+        stepData.SetInputNum(inputNums);
+        return inputNums;
     }
 
     private bool HasCompareNums()
@@ -375,7 +375,7 @@ public class AILogic
     /// </summary>
     private int[] FindCompareNums()
     {
-        int[] findNums = new int[3];
+        int[] findNums = new int[Util.NUM_COUNT];
         List<int[]> lastFindList = new List<int[]>();
         switch (currentInputStep) {
             case (InputStep.STEP_1_THREE_OUT):
@@ -418,7 +418,7 @@ public class AILogic
     /// </summary>
     private int[] CalculateNumStep_2()
     {
-        int[] totalIndex = new int[3];
+        int[] inputNums = new int[Util.NUM_COUNT];
         if (!inputStepDataDic.ContainsKey(currentInputStep))
         {
             AIInputStepData data = new AIInputStepData(currentInputStep);
@@ -430,8 +430,8 @@ public class AILogic
         if(stepData.IsFinishThisStep())
         {
             NextStep(stepData, stepData.GetFinishStepCondition());
-            totalIndex = CalculateNumStep_3();
-            return totalIndex;
+            inputNums = CalculateNumStep_3();
+            return inputNums;
         }
         if (totalInputList.Count - 1 >= 0 && isStepStart)
         {
@@ -447,14 +447,14 @@ public class AILogic
                     MakeNewTotalRemainList(totalInputList[totalInputList.Count - 1]);
                     SetStep(InputStep.STEP_5_THREE_HR);
                     InitStep();
-                    totalIndex = CalculateNumStep_5();
-                    return totalIndex;
+                    inputNums = CalculateNumStep_5();
+                    return inputNums;
                 }
                 else if(r.GetTotalOu() == 1)
                 {
                     NextStep(stepData, stepData.GetLastInputNums());
-                    totalIndex = CalculateNumStep_3();
-                    return totalIndex;
+                    inputNums = CalculateNumStep_3();
+                    return inputNums;
                 }
             }
         }
@@ -472,25 +472,25 @@ public class AILogic
                 currentCompareNums = FindCompareNums();
             }
 
-            totalIndex = MakeNumStep_2_Strategy_1();
+            inputNums = MakeNumStep_2_Strategy_1();
             if (currentFindNumsIndex == 1)
             {
-                NextStep(stepData,totalIndex);
-                totalIndex = CalculateNumStep_3();
-                return totalIndex;
+                NextStep(stepData,inputNums);
+                inputNums = CalculateNumStep_3();
+                return inputNums;
             }
         }
         else if (inputStrategyStep_2 == 1)
         {
             currentFindNumsIndex += 1;
-            totalIndex = MakeNumStep_2_Strategy_2();
+            inputNums = MakeNumStep_2_Strategy_2();
             if (currentFindNumsIndex == 2)
             {
                 // Strategy 1 ends after probes 0 and 1 and goes directly to STEP_5.
                 SetStep(InputStep.STEP_5_THREE_HR);
                 InitStep();
-                totalIndex = CalculateNumStep_5();
-                return totalIndex;
+                inputNums = CalculateNumStep_5();
+                return inputNums;
             }
         }
         else if(inputStrategyStep_2 == 2)
@@ -506,27 +506,27 @@ public class AILogic
                 {
                     currentCompareNums = FindCompareNums();
                 }
-                totalIndex = MakeNumStep_2_Strategy_3();
+                inputNums = MakeNumStep_2_Strategy_3();
                 if (currentFindNumsIndex == 1)
                 {
-                    NextStep(stepData,totalIndex);
-                    totalIndex = CalculateNumStep_3();
-                    return totalIndex;
+                    NextStep(stepData,inputNums);
+                    inputNums = CalculateNumStep_3();
+                    return inputNums;
                 }
             }
             else
             {
-                totalIndex = GameUtil.SelectRandomNum(currentStepRemainNums);
-                RemoveNumInList(totalIndex, currentStepRemainNums);
+                inputNums = GameUtil.SelectRandomNum(currentStepRemainNums);
+                RemoveNumInList(inputNums, currentStepRemainNums);
             }
         }
-        totalInputList.Add(totalIndex);
-        stepData.SetInputNum(totalIndex);
-        return totalIndex;
+        totalInputList.Add(inputNums);
+        stepData.SetInputNum(inputNums);
+        return inputNums;
     }
     private int[] MakeNumStep_2_Strategy_3()
     {
-        int[] input = new int[3];
+        int[] input = new int[Util.NUM_COUNT];
         for (int i = 0; i < input.Length; i++)
         {
             input[i] = currentCompareNums[i];
@@ -547,7 +547,7 @@ public class AILogic
     /// </summary>
     private int[] MakeNumStep_2_Strategy_2()
     {
-        int[] input = new int[3];
+        int[] input = new int[Util.NUM_COUNT];
         AIInputStepData stepData = inputStepDataDic[InputStep.STEP_1_THREE_OUT];
         int tempNum = stepData.GetSavedInputNum().num;
         if (currentStepRemainNums.Contains(tempNum))
@@ -563,7 +563,7 @@ public class AILogic
     }
     private int[] MakeNumStep_2_Strategy_1()
     {
-        int[] input = new int[3];
+        int[] input = new int[Util.NUM_COUNT];
         int tempNum = inputStepDataDic[InputStep.STEP_1_THREE_OUT].GetSavedInputNum().num;
         if(currentFindNumsIndex == 0)
         {
@@ -586,8 +586,7 @@ public class AILogic
     {
         if (inputStepDataDic[InputStep.STEP_1_THREE_OUT].HasSaveInputNum())
         {
-            int strategy = Random.Range(0, 2);
-            inputStrategyStep_2 = strategy;
+            inputStrategyStep_2 = Random.Range(0, 2);
         }
         else
         {
@@ -600,7 +599,7 @@ public class AILogic
     /// </summary>
     private int[] CalculateNumStep_3()
     {
-        int[] totalIndex = new int[3];
+        int[] inputNums = new int[Util.NUM_COUNT];
         if (!inputStepDataDic.ContainsKey(currentInputStep))
         {
             AIInputStepData data = new AIInputStepData(currentInputStep);
@@ -610,8 +609,8 @@ public class AILogic
         if (stepData.IsFinishThisStep())
         {
             NextStep(stepData, stepData.GetFinishStepCondition());
-            totalIndex = CalculateNumStep_4();
-            return totalIndex;
+            inputNums = CalculateNumStep_4();
+            return inputNums;
         }
         if (totalInputList.Count - 1 >= 0 && isStepStart)
         {
@@ -620,8 +619,8 @@ public class AILogic
                 if (r.GetTotalOu() == 3)
                 {
                     NextStep(stepData, stepData.GetLastInputNums());
-                    totalIndex = CalculateNumStep_4();
-                    return totalIndex;
+                    inputNums = CalculateNumStep_4();
+                    return inputNums;
                 }
             }
         }
@@ -638,46 +637,46 @@ public class AILogic
             {
                 currentCompareNums = FindCompareNums();
             }
-            totalIndex = MakeNumStep_3_Strategy_1();
+            inputNums = MakeNumStep_3_Strategy_1();
             if (currentFindNumsIndex == 1)
             {
-                NextStep(stepData, totalIndex);
-                totalIndex = CalculateNumStep_4();
-                return totalIndex;
+                NextStep(stepData, inputNums);
+                inputNums = CalculateNumStep_4();
+                return inputNums;
             }
         }
         else if (inputStrategyStep_3 == 1)
         {
-            totalIndex = MakeNumStep_3_Strategy_2();
+            inputNums = MakeNumStep_3_Strategy_2();
             if (currentFindNumsIndex == 1)
             {
-                NextStep(stepData, totalIndex);
-                totalIndex = CalculateNumStep_4();
-                return totalIndex;
+                NextStep(stepData, inputNums);
+                inputNums = CalculateNumStep_4();
+                return inputNums;
             }
         }
         else
         {
-            totalIndex = MakeNumStep_3_strategy_3();
+            inputNums = MakeNumStep_3_strategy_3();
             // Strategy 2 cycles four stage digits in rotation over probes 0-3 and needs at least
             // four of them remaining.
             if (currentFindNumsIndex == 3)
             {
-                NextStep(stepData, totalIndex);
-                totalIndex = CalculateNumStep_4();
-                return totalIndex;
+                NextStep(stepData, inputNums);
+                inputNums = CalculateNumStep_4();
+                return inputNums;
             }
         }
-        totalInputList.Add(totalIndex);
-        stepData.SetInputNum(totalIndex);
-        return totalIndex;
+        totalInputList.Add(inputNums);
+        stepData.SetInputNum(inputNums);
+        return inputNums;
     }
     /// <summary>
     /// Rotates four stage digits as 012, 301, 230, 123, so each digit is left out once.
     /// </summary>
     private int[] MakeNumStep_3_strategy_3()
     {
-        int[] nums = new int[3];
+        int[] nums = new int[Util.NUM_COUNT];
         if (currentFindNumsIndex == 0)
         {
             nums[0] = currentStepRemainNums[0];
@@ -710,7 +709,7 @@ public class AILogic
     /// </summary>
     private int[] MakeNumStep_3_Strategy_2()
     {
-        int[] nums = new int[3];
+        int[] nums = new int[Util.NUM_COUNT];
         int savedNum = inputStepDataDic[InputStep.STEP_2_TWO_NUM].GetSavedInputNum().num;
         List<int> anotherNum = new List<int>();
         List<int> savedNums = new List<int>();
@@ -753,7 +752,7 @@ public class AILogic
     }
     private int[] MakeNumStep_3_Strategy_1()
     {
-        int[] nums = new int[3];
+        int[] nums = new int[Util.NUM_COUNT];
         int savedNum = inputStepDataDic[InputStep.STEP_1_THREE_OUT].GetSavedInputNum().num;
         List<int> anotherNum = new List<int>();
         List<int> notDuplicate = new List<int>();
@@ -830,18 +829,18 @@ public class AILogic
     private bool HasTwoOutWithSavedNumStep_2()
     {
         int savedNum = inputStepDataDic[InputStep.STEP_2_TWO_NUM].GetSavedInputNum().num;
-        foreach (int[] i in totalInputList)
+        foreach (int[] nums in totalInputList)
         {
-            GameResultData r = mgrMas.GetResult(i);
+            GameResultData r = mgrMas.GetResult(nums);
             if (r.GetTotalOu() == 2)
             {
-                foreach (int n in i)
+                foreach (int n in nums)
                 {
                     if (n == savedNum)
                     {
                         // Side effect: the matching two-out guess becomes the compare triple used
                         // by strategy 1.
-                        currentCompareNums = i;
+                        currentCompareNums = nums;
                         return true;
                     }
                 }
@@ -866,7 +865,7 @@ public class AILogic
     /// </summary>
     private int[] CalculateNumStep_4()
     {
-        int[] totalIndex = new int[3];
+        int[] inputNums = new int[Util.NUM_COUNT];
         if (!inputStepDataDic.ContainsKey(currentInputStep))
         {
             AIInputStepData data = new AIInputStepData(currentInputStep);
@@ -880,8 +879,8 @@ public class AILogic
                 if (r.GetTotalOu() == 0)
                 {
                     NextStep(stepData, stepData.GetLastInputNums());
-                    totalIndex = CalculateNumStep_5();
-                    return totalIndex;
+                    inputNums = CalculateNumStep_5();
+                    return inputNums;
                 }
             }
         }
@@ -896,37 +895,37 @@ public class AILogic
         currentFindNumsIndex += 1;
         if (inputStrategyStep_4 == 0)
         {
-            totalIndex = MakeNumStep_4_Strategy_1();
+            inputNums = MakeNumStep_4_Strategy_1();
             if (currentFindNumsIndex == 1)
             {
-                NextStep(stepData, totalIndex);
-                totalIndex = CalculateNumStep_5();
-                return totalIndex;
+                NextStep(stepData, inputNums);
+                inputNums = CalculateNumStep_5();
+                return inputNums;
             }
         }
         else if (inputStrategyStep_4 == 1)
         {
-            totalIndex = MakeNumStep_4_Strategy_2();
+            inputNums = MakeNumStep_4_Strategy_2();
             if (currentFindNumsIndex == 1)
             {
-                NextStep(stepData, totalIndex);
-                totalIndex = CalculateNumStep_5();
-                return totalIndex;
+                NextStep(stepData, inputNums);
+                inputNums = CalculateNumStep_5();
+                return inputNums;
             }
         }
         else if (inputStrategyStep_4 == 2)
         {
-            totalIndex = MakeNumStep_4_Strategy_3();
+            inputNums = MakeNumStep_4_Strategy_3();
             if (currentFindNumsIndex == 2)
             {
-                NextStep(stepData, totalIndex);
-                totalIndex = CalculateNumStep_5();
-                return totalIndex;
+                NextStep(stepData, inputNums);
+                inputNums = CalculateNumStep_5();
+                return inputNums;
             }
         }
-        totalInputList.Add(totalIndex);
-        stepData.SetInputNum(totalIndex);
-        return totalIndex;
+        totalInputList.Add(inputNums);
+        stepData.SetInputNum(inputNums);
+        return inputNums;
     }
     /// <summary>
     /// Candidate digits are STEP_2's finish triple, minus the saved digit of the stage that chose
@@ -968,7 +967,7 @@ public class AILogic
     }
     private int[] MakeNumStep_4_Strategy_1()
     {
-        int[] inputNums = new int[3];
+        int[] inputNums = new int[Util.NUM_COUNT];
         int tempSaveNum = inputStepDataDic[InputStep.STEP_3_THREE_OUT].GetSavedInputNum().num;
         int tempSaveNum2 = inputStepDataDic[InputStep.STEP_1_THREE_OUT].GetSavedInputNum().num;
         inputNums[0] = tempSaveNum;
@@ -978,7 +977,7 @@ public class AILogic
     }
     private int[] MakeNumStep_4_Strategy_2()
     {
-        int[] inputNums = new int[3];
+        int[] inputNums = new int[Util.NUM_COUNT];
         int tempSaveNum = inputStepDataDic[InputStep.STEP_3_THREE_OUT].GetSavedInputNum().num;
         int tempSaveNum2 = inputStepDataDic[InputStep.STEP_2_TWO_NUM].GetSavedInputNum().num;
         inputNums[0] = tempSaveNum;
@@ -991,7 +990,7 @@ public class AILogic
     /// </summary>
     private int[] MakeNumStep_4_Strategy_3()
     {
-        int[] inputNums = new int[3];
+        int[] inputNums = new int[Util.NUM_COUNT];
         int tempSaveNum = inputStepDataDic[InputStep.STEP_3_THREE_OUT].GetSavedInputNum().num;
         for (int i = 0; i < inputNums.Length; i++)
         {
@@ -1006,7 +1005,7 @@ public class AILogic
     /// </summary>
     private int[] CalculateNumStep_5()
     {
-        int[] input = new int[3];
+        int[] input = new int[Util.NUM_COUNT];
         if (!inputStepDataDic.ContainsKey(currentInputStep))
         {
             AIInputStepData data = new AIInputStepData(currentInputStep);
@@ -1037,7 +1036,7 @@ public class AILogic
     /// </summary>
     private int[] MakeNumStep_5()
     {
-        int[] nums = new int[3];
+        int[] nums = new int[Util.NUM_COUNT];
         int tempFindIndex = currentFindNumsIndex;
         for (int i = 0; i < nums.Length; i++)
         {
@@ -1066,8 +1065,7 @@ public class AILogic
         {
             maxCount = 3;
         }
-        int count = Random.Range(0, maxCount);
-        finishCntStep_5 = count;
+        finishCntStep_5 = Random.Range(0, maxCount);
     }
 
     /* util zone */

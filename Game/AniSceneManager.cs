@@ -154,10 +154,10 @@ public class AniSceneManager
 					float duration = this.ChangeFrameToTime(frameDuration);
 
 					string strDFactor = strSplitArray[idx++];
-					int value = strDFactor.Equals("null") ? 0 : int.Parse(strDFactor);
+					int dFactor = strDFactor.Equals("null") ? 0 : int.Parse(strDFactor);
 
 					string strAFactor = strSplitArray[idx++];
-					int value2 = strAFactor.Equals("null") ? 0 : int.Parse(strAFactor);
+					int aFactor = strAFactor.Equals("null") ? 0 : int.Parse(strAFactor);
 
 					string strObj = strSplitArray[idx++];
 					ObjectType objTxtType = strObj.Equals("null") ? 0 : (ObjectType)System.Enum.Parse(typeof(ObjectType), strObj);
@@ -178,7 +178,7 @@ public class AniSceneManager
 
 					AniSceneData data = new AniSceneData(type, objType, missionType, 
 					                                     position, rotation, scale, 
-					                                     value, delay, duration, value2, 
+					                                     dFactor, delay, duration, aFactor, 
 					                                     playMode, objTxtType, sprTxtType, aniName, scriptName, nextStatus, aniTime);
 
 					scene.Add(data);
@@ -198,7 +198,7 @@ public class AniSceneManager
 	private float ChangeFrameToTime(int frame)
 	{
 		// Assumes 60 frames per second, e.g. 90 frames gives 1.5 s.
-		float resultTime = frame / 60.0f;
+		float resultTime = (float)frame / Util.ANI_FPS;
 
 		return resultTime;
 	}

@@ -368,9 +368,9 @@ public class AnimationTestManager : MonoBehaviour
                     // sprites after the dissolve. Without this copy, the next phase's new list
                     // would leave them unreachable.
                     aniStatusBeforeList = new List<PlayingAniStatus>();
-                    foreach (PlayingAniStatus asd in aniStatusCurrentList)
+                    foreach (PlayingAniStatus aniStatus in aniStatusCurrentList)
                     {
-                        aniStatusBeforeList.Add(asd);
+                        aniStatusBeforeList.Add(aniStatus);
                     }
                     // Only OBJECT entries are marked removed here. Sprites stay alive for the fade
                     // and are cleaned up by CallBackRemoveBeforeSpr.
@@ -385,9 +385,9 @@ public class AnimationTestManager : MonoBehaviour
             // The phase ends only when every status reports removed. An entry that is never
             // removed keeps this coroutine running.
             bool isAllRemoved = true;
-            foreach (PlayingAniStatus asd in aniStatusCurrentList)
+            foreach (PlayingAniStatus aniStatus in aniStatusCurrentList)
             {
-                if (!asd.IsRemoved())
+                if (!aniStatus.IsRemoved())
                 {
                     isAllRemoved = false;
                 }

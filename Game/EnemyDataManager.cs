@@ -47,7 +47,7 @@ public class EnemyDataManager {
 		// -1 marks an unset slot.
 		nums = new int[] { -1, -1, -1 };
 		
-		selList = new List<int>(3);
+		selList = new List<int>(Util.NUM_COUNT);
 		selIdx = 0;
 		phaseResult = false;
 		aiChecking = false;
@@ -335,7 +335,7 @@ public class EnemyDataManager {
 		if(result == null) {
 			result = new GameResultData(GameResultData.ResultType.ENEMY_RESULT);
 			
-			for(int i = 0; i < 3; ++i) {
+			for(int i = 0; i < Util.NUM_COUNT; ++i) {
 				GameNumResult gamenumresult = new GameNumResult();
 				
 				// Missing picks are padded with -1 so the result always holds three entries, e.g.

@@ -115,8 +115,8 @@ public class GameManagerAni : MonoBehaviour {
 			// The names are taken first: removing a clip while its states are enumerated skips the
 			// next one.
 			List<string> clipNames = new List<string>();
-			foreach ( AnimationState i in cameraAni ) {
-				clipNames.Add(i.name);
+			foreach ( AnimationState state in cameraAni ) {
+				clipNames.Add(state.name);
 			}
 			foreach ( string clipName in clipNames ) {
 				cameraAni.RemoveClip(clipName);
@@ -335,11 +335,8 @@ public class GameManagerAni : MonoBehaviour {
 		
 		//スプライトの横幅と長さを忘れないように。
 		try{
-			float width  = atlas.GetSprite(usprite.spriteName).width;
-			float height = atlas.GetSprite(usprite.spriteName).height;
-			
-			usprite.width  = (int)width;
-			usprite.height = (int)height;
+			usprite.width  = atlas.GetSprite(usprite.spriteName).width;
+			usprite.height = atlas.GetSprite(usprite.spriteName).height;
 		}catch ( System.Exception ) {
 		}
 		

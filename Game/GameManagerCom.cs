@@ -288,12 +288,12 @@ public class GameManagerCom : MonoBehaviour
         UISprite gamingPlayerThum = objGameStart.transform.Find("obj_player_info/spr_char_thum").GetComponent<UISprite>();
         gamingPlayerThum.spriteName = string.Format("img_char_thumb{0:00}", imgIdx);
 
-        UITexture gamingPlayerTHUMBtex = objGameStart.transform.Find("obj_player_info/tex_char_thum").GetComponent<UITexture>();
-        WebNetworkUtil.requestWithImage(UserDataManager.GetInstance().ImageURL, this, gamingPlayerTHUMBtex);
+        UITexture gamingPlayerTexture = objGameStart.transform.Find("obj_player_info/tex_char_thum").GetComponent<UITexture>();
+        WebNetworkUtil.requestWithImage(UserDataManager.GetInstance().ImageURL, this, gamingPlayerTexture);
 		UISprite gamingEmblem = objGameStart.transform.Find ("obj_player_info/emblem").GetComponent<UISprite> ();
-		int speNum = UserDataManager.GetInstance ().Emblem;
+		int userEmblemNum = UserDataManager.GetInstance ().Emblem;
 		// Only the last two digits of the emblem number pick the sprite.
-		gamingEmblem.spriteName = "img_emblem0" + (speNum % 100);
+		gamingEmblem.spriteName = "img_emblem0" + (userEmblemNum % 100);
 
 
         imgIdx = 0;
@@ -408,7 +408,7 @@ public class GameManagerCom : MonoBehaviour
 
     void InitCountTime(int time)
     {
-        lastTime = (float)time;
+        lastTime = time;
         UpdateSelectFirstNumTimeCount(lastTime);
     }
 
@@ -537,13 +537,13 @@ public class GameManagerCom : MonoBehaviour
             int parentRow = 0;
 
             // Three default slots plus one slot for each bought item of this kind.
-            int itemNum = 3 + (items.Count);
+            int itemNum = Util.DEFAULT_ITEM_CNT + items.Count;
 
             for (int j = 0; j < itemNum; j++)
             {
                 // The fourth item starts a second column. All stocked items go in that column with
                 // no further wrap.
-                if (j == 3)
+                if (j == Util.DEFAULT_ITEM_CNT)
                 {
                     parentCol += 1;
                     parentRow = 0;
@@ -579,7 +579,7 @@ public class GameManagerCom : MonoBehaviour
                 t.eventReceiver = this.gameObject;
 
                 SpecialItemType type;
-                if (j < 3)
+                if (j < Util.DEFAULT_ITEM_CNT)
                 {
                     if (i == batIdx)
                     {
@@ -592,7 +592,7 @@ public class GameManagerCom : MonoBehaviour
                 }
                 else
                 {
-                    type = items[j - 3].GetItemType();
+                    type = items[j - Util.DEFAULT_ITEM_CNT].GetItemType();
                 }
                 SpecialItemData data = SpecialItemLoadManager.GetInstance().GetItemData(type);
                 UISprite imgIcon = scaleParent.Find("obj_item_icon/spr_icon").GetComponent<UISprite>();
@@ -603,7 +603,7 @@ public class GameManagerCom : MonoBehaviour
                 int time = data.GetTime();
 
                 UpdateTimeItemTime(time, obj_time);
-                if (j < 3)
+                if (j < Util.DEFAULT_ITEM_CNT)
                 {
                     scaleParent.Find("obj_coin_price").gameObject.SetActive(true);
                     int price = data.GetItemCost();
@@ -623,7 +623,7 @@ public class GameManagerCom : MonoBehaviour
                 else
                 {
                     scaleParent.Find("obj_item_count").gameObject.SetActive(true);
-                    int amount = items[j - 3].GetItemAmount();
+                    int amount = items[j - Util.DEFAULT_ITEM_CNT].GetItemAmount();
 
                     UpdateTimeItemAmount(amount, scaleParent);
                 }
@@ -808,14 +808,13 @@ public class GameManagerCom : MonoBehaviour
     /// </summary>
     void UpdateSelectFirstNumTimeCount(float time)
     {
-        float countTime = time;
-        int intTime = (int)countTime;
-        int floatTime = (int)(100 * (countTime - intTime));
+        int intTime = (int)time;
+        int hundredths = (int)(100 * (time - intTime));
 
-        int num1 = (int)(intTime * 0.1);
-        if (num1 > 0)
+        int tensDigit = (int)(intTime * 0.1);
+        if (tensDigit > 0)
         {
-            sprTopTimeNum_1.spriteName = string.Format(imgPath_time, num1.ToString());
+            sprTopTimeNum_1.spriteName = string.Format(imgPath_time, tensDigit.ToString());
             sprTopTimeNum_1.gameObject.SetActive(true);
         }
         else
@@ -823,14 +822,14 @@ public class GameManagerCom : MonoBehaviour
             sprTopTimeNum_1.gameObject.SetActive(false);
         }
 
-        int num2 = intTime % 10;
-        sprTopTimeNum_2.spriteName = string.Format(imgPath_time, num2.ToString());
+        int onesDigit = intTime % 10;
+        sprTopTimeNum_2.spriteName = string.Format(imgPath_time, onesDigit.ToString());
 
-        int num3 = (int)(floatTime * 0.1);
-        sprTopTimeNum_3.spriteName = string.Format(imgPath_time, num3.ToString());
+        int tenthsDigit = (int)(hundredths * 0.1);
+        sprTopTimeNum_3.spriteName = string.Format(imgPath_time, tenthsDigit.ToString());
 
-        int num4 = floatTime % 10;
-        sprTopTimeNum_4.spriteName = string.Format(imgPath_time, num4.ToString());
+        int hundredthsDigit = hundredths % 10;
+        sprTopTimeNum_4.spriteName = string.Format(imgPath_time, hundredthsDigit.ToString());
     }
 
     /// <summary>
@@ -870,8 +869,7 @@ public class GameManagerCom : MonoBehaviour
 
     void UpdateClockBall(float time)
     {
-        float countTime = time;
-        int intTime = (int)countTime;
+        int intTime = (int)time;
         for (int i = 0; i < 10; i++)
         {
             // Ball i is shown while i <= the whole seconds left. At 10 s all ten balls show, at
@@ -923,7 +921,7 @@ public class GameManagerCom : MonoBehaviour
 		string deltaText = string.Empty;
 		// A shown value of 3 or less picks the warning sprite set, because the "3" is inserted
 		// into the "n{0}_0{1}" name.
-		if(intTime <=3)
+		if(intTime <= SEL_NUM_WARNING_TIME)
 			deltaText = SEL_NUM_WARNING_TIME.ToString();
 
 
@@ -953,9 +951,8 @@ public class GameManagerCom : MonoBehaviour
 
     void UpdateTimeCircle(float time)
     {
-        float countTime = time;
-        int intTime = (int)countTime;
-        float floatTime = countTime - intTime;
+        int intTime = (int)time;
+        float floatTime = time - intTime;
 
         // The ring empties over each second. It is full at the start of a second and near empty at
         // its end.
@@ -1018,7 +1015,7 @@ public class GameManagerCom : MonoBehaviour
 
             if (data.IsTimeOut())
             {
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < Util.NUM_COUNT; i++)
                 {
                     obj_nums.Find("spr_num_" + (i + 1)).GetComponent<UISprite>().spriteName = "img_resultboxnum_10";
                     obj_results.Find("spr_res_" + (i + 1)).gameObject.SetActive(false);
@@ -1030,7 +1027,7 @@ public class GameManagerCom : MonoBehaviour
                 int hit = data.GetTotalHit();
                 int out1 = data.GetTotalOu();
 
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < Util.NUM_COUNT; i++)
                 {
                     obj_nums.Find("spr_num_" + (i + 1)).GetComponent<UISprite>().spriteName = imgPath_resultNum + data.GetNumResult(i).GetNum();
 
@@ -1143,7 +1140,7 @@ public class GameManagerCom : MonoBehaviour
         int index = 0;
         foreach (int price in defaultItemPriceList)
         {
-            if (index >= 3)
+            if (index >= Util.DEFAULT_ITEM_CNT)
             {
                 break;
             }
@@ -1544,7 +1541,7 @@ public class GameManagerCom : MonoBehaviour
 
                 // While the user defends, both item groups are locked for the final 3 s. This runs
                 // again every frame.
-                if (mgrMas.IsUserDefence() && lastTime < 3f)
+                if (mgrMas.IsUserDefence() && lastTime < MIN_TIME_USE_ITEM)
                 {
                     if (defenceWarningDeltaTime >= 1f)
                     {
@@ -1601,7 +1598,7 @@ public class GameManagerCom : MonoBehaviour
         {
             // Index 0 to 2 are the default items, 3 and up the stocked ones: only the used group is
             // locked.
-            if ((index < 3) == isDefaultItem)
+            if ((index < Util.DEFAULT_ITEM_CNT) == isDefaultItem)
             {
                 btn.isEnabled = false;
                 xIconList[index].SetActive(true);
@@ -1928,7 +1925,7 @@ public class GameManagerCom : MonoBehaviour
             int itemTime = 0;
             // Item ids sent to the server are 1000 + the item type value.
             int itemNum = 1000;
-            if (idx < 3)
+            if (idx < Util.DEFAULT_ITEM_CNT)
             {
                 SpecialItemType type;
                 if (mgrMas.IsUserDefence())
@@ -1965,12 +1962,12 @@ public class GameManagerCom : MonoBehaviour
                 Transform scaleParent;
                 if (mgrMas.IsUserDefence())
                 {
-                    data = UserDataManager.GetInstance().GetBoughtBallItems()[idx - 3];
+                    data = UserDataManager.GetInstance().GetBoughtBallItems()[idx - Util.DEFAULT_ITEM_CNT];
                     scaleParent = btnBallItemsList[idx].transform.Find("obj_scale_parent");
                 }
                 else
                 {
-                    data = UserDataManager.GetInstance().GetBoughtBatItems()[idx - 3];
+                    data = UserDataManager.GetInstance().GetBoughtBatItems()[idx - Util.DEFAULT_ITEM_CNT];
                     scaleParent = btnBatItemsList[idx].transform.Find("obj_scale_parent");
                 }
                 itemTime = data.GetItemTime();
@@ -2015,10 +2012,10 @@ public class GameManagerCom : MonoBehaviour
             }
 
             int itemNum = 1000;
-            int ballType = (int)BuyType.BUY_COIN;
+            int purchaseType = (int)BuyType.BUY_COIN;
             currentItem = new GamingItem();
             currentItem.Idx = idx;
-            if (idx < 3)
+            if (idx < Util.DEFAULT_ITEM_CNT)
             {
                 SpecialItemType type;
                 if (mgrMas.IsUserDefence())
@@ -2049,12 +2046,12 @@ public class GameManagerCom : MonoBehaviour
                 Transform scaleParent;
                 if (mgrMas.IsUserDefence())
                 {
-                    data = UserDataManager.GetInstance().GetBoughtBallItems()[idx - 3];
+                    data = UserDataManager.GetInstance().GetBoughtBallItems()[idx - Util.DEFAULT_ITEM_CNT];
                     scaleParent = btnBallItemsList[idx].transform.Find("obj_scale_parent");
                 }
                 else
                 {
-                    data = UserDataManager.GetInstance().GetBoughtBatItems()[idx - 3];
+                    data = UserDataManager.GetInstance().GetBoughtBatItems()[idx - Util.DEFAULT_ITEM_CNT];
                     scaleParent = btnBatItemsList[idx].transform.Find("obj_scale_parent");
                 }
                 currentItem.GameType = ItemGameType.INVENTORY;
@@ -2065,18 +2062,18 @@ public class GameManagerCom : MonoBehaviour
                 // moment of the click.
                 if (data.GetItemAmount() == 0)
                 {
-                    ballType = (int)BuyType.BUY_COIN;
+                    purchaseType = (int)BuyType.BUY_COIN;
                 }
                 else
                 {
-                    ballType = (int)BuyType.BUY_COUPON;
+                    purchaseType = (int)BuyType.BUY_COUPON;
                 }
                 itemNum += (int)data.GetItemType();
             }
 
             NBPPlayItemUse packet = UdpNetworkManager.GetInstance().CreateBasePacket<NBPPlayItemUse>(PacketType.PACKET_PLAY_ITEM_USE_REQ);
             packet.m_item_index = itemNum;
-            packet.m_purchase_type = ballType;
+            packet.m_purchase_type = purchaseType;
             UdpNetworkManager.GetInstance().SendPacket<NBPPlayItemUse>(packet);
         }
     }
@@ -2360,13 +2357,12 @@ public class GameManagerCom : MonoBehaviour
         // Adds one so the start value matches the whole second shown by UpdateInGameTimeCount,
         // which also displays lastTime + 1.
         int currentNum = (int)lastTime + 1;
-        float mDeltaTime = deltaTime;
         int timeCnt = Mathf.Abs(deltaTime);
         float mTime = 0f;
         float intervalTime = 0f;
         int totalNum = currentNum + deltaTime;
         int deltaNum = 0;
-        if (mDeltaTime > 0)
+        if (deltaTime > 0)
         {
             deltaNum = timeCnt / DELTA_COUNT + 1;
         }
@@ -2386,7 +2382,7 @@ public class GameManagerCom : MonoBehaviour
             {
                 currentNum += deltaNum;
                 //--- 더하기 ---//
-                if (mDeltaTime > 0)
+                if (deltaTime > 0)
                 {
                     if (currentNum >= totalNum)
                     {
@@ -2410,7 +2406,7 @@ public class GameManagerCom : MonoBehaviour
                 }
 
                 string deltaText = string.Empty;
-                if (currentNum <= 3)
+                if (currentNum <= SEL_NUM_WARNING_TIME)
                     deltaText = SEL_NUM_WARNING_TIME.ToString();
  
                 sprCenterTimeNum_1.depth = 11;

@@ -50,7 +50,7 @@ public class GameManagerGameFinish : MonoBehaviour
     {
         mainCam = GameObject.FindGameObjectWithTag("MainCamera");
 
-		enemyNums = new UISprite[3];
+		enemyNums = new UISprite[Util.NUM_COUNT];
 
         mgrMas = this.gameObject.GetComponent<GameManagerMaster>();
 
@@ -99,7 +99,7 @@ public class GameManagerGameFinish : MonoBehaviour
 		labelExtraCost.text = EXTRA_PLAY_COST.ToString();
 
 
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < Util.NUM_COUNT; ++i)
         {
             string path = string.Format("obj_enemyNums/obj_num{0}/spr_num{1}", i + 1, i + 1);
             enemyNums[i] = objGameOver.transform.Find(path).GetComponent<UISprite>();
@@ -410,7 +410,7 @@ public class GameManagerGameFinish : MonoBehaviour
         // 상대 카드 3장 순서대로 회전
 
         Util.PlaySoundOneShot("sound_game_result_decision_001");
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < Util.NUM_COUNT; ++i)
         {
             enemyNums[i].gameObject.SetActive(true);
             enemyNums[i].GetComponent<Animation>().Play();

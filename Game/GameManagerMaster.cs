@@ -167,9 +167,9 @@ public class GameManagerMaster : MonoBehaviour
 		delegateGamePlay.CallbackSetIsTouchable(true);
 	}
 
-	public void SetTouchable(bool bo)
+	public void SetTouchable(bool touchable)
 	{
-		delegateGamePlay.CallbackSetIsTouchable(bo);
+		delegateGamePlay.CallbackSetIsTouchable(touchable);
 	}
 
 	void SetEvent()
@@ -208,10 +208,10 @@ public class GameManagerMaster : MonoBehaviour
 		playerResultList = new List<GameResultData>();
 		enemyResultList = new List<GameResultData>();
 
-		userNum = new int[3];
-		enemyNum = new int[3];
-		missionOneHitEnemyNums = new int[3];
-		missionOneHrEnemyNums = new int[3];
+		userNum = new int[Util.NUM_COUNT];
+		enemyNum = new int[Util.NUM_COUNT];
+		missionOneHitEnemyNums = new int[Util.NUM_COUNT];
+		missionOneHrEnemyNums = new int[Util.NUM_COUNT];
 
 		isUserDefence = false;
 		isMatching = false;
@@ -457,7 +457,7 @@ public class GameManagerMaster : MonoBehaviour
 	{
 		int hrCnt = 0;
 		int hitCnt = 0;
-		int outCnt = 3;
+		int outCnt = Util.NUM_COUNT;
 		int[] compareNum;
 		GameResultData.ResultType type;
 
@@ -476,7 +476,7 @@ public class GameManagerMaster : MonoBehaviour
 		
 		GameResultData resultData = new GameResultData(type);
 		
-		for (int i = 0; i < 3; ++i)
+		for (int i = 0; i < Util.NUM_COUNT; ++i)
 		{
 			GameNumResult data = new GameNumResult();
 			data.SetNum(nums[i]);
@@ -489,7 +489,7 @@ public class GameManagerMaster : MonoBehaviour
 			{
 				// The first matching digit decides the slot. HR needs the same position, HIT any
 				// other position. Slots with no match keep OUT from the last comparison.
-				for (int j = 0; j < 3; ++j)
+				for (int j = 0; j < Util.NUM_COUNT; ++j)
 				{
 					if (nums[i] == compareNum[j])
 					{
@@ -601,9 +601,9 @@ public class GameManagerMaster : MonoBehaviour
 
 	//맞추는 주체가 스스로를 기준으로 맞추면 이 메소드를 불러라.
 	//콜러티은이 뭘로 끝나든지.
-	public void SetIsMatching(bool bo)
+	public void SetIsMatching(bool matching)
 	{
-		isMatching = bo;
+		isMatching = matching;
 	}
 
 	public bool IsMatching()
@@ -699,8 +699,7 @@ public class GameManagerMaster : MonoBehaviour
 
 	public int GetUserResultCnt()
 	{
-		List<GameResultData> list = playerResultList;
-		return list.Count;
+		return playerResultList.Count;
 	}
 
 	public GameResultData GetUserResultData(int gameCnt)

@@ -78,7 +78,7 @@ public class GameManagerNotification : MonoBehaviour {
 	private void MakeNumCard()
 	{
 		// Three cards are placed 165.5 units apart, at x = -165.5, 0 and 165.5.
-		objsCardNum = new GameObject[3];
+		objsCardNum = new GameObject[Util.NUM_COUNT];
 		
 		GameObject objNums = new GameObject("obj_nums");
 		objNums.transform.parent = objResult.transform;
@@ -97,7 +97,7 @@ public class GameManagerNotification : MonoBehaviour {
 	private void MakeResultBall()
 	{
 		// HR
-		objsHrBall = new GameObject[3];
+		objsHrBall = new GameObject[Util.NUM_COUNT];
 		
 		GameObject objHrBalls = new GameObject("obj_hr_balls");
 		objHrBalls.transform.parent = objResult.transform;
@@ -115,7 +115,7 @@ public class GameManagerNotification : MonoBehaviour {
 		}
 
 		// HIT
-		objsHitBall = new GameObject[3];
+		objsHitBall = new GameObject[Util.NUM_COUNT];
 		
 		GameObject objHitBalls = new GameObject("obj_hit_balls");
 		objHitBalls.transform.parent = objResult.transform;
@@ -131,7 +131,7 @@ public class GameManagerNotification : MonoBehaviour {
 		}
 
 		// OUT
-		objsOutBall = new GameObject[3];
+		objsOutBall = new GameObject[Util.NUM_COUNT];
 		
 		GameObject objOutBalls = new GameObject("obj_out_balls");
 		objOutBalls.transform.parent = objResult.transform;
@@ -613,11 +613,9 @@ public class GameManagerNotification : MonoBehaviour {
 
 	IEnumerator MakeBonusCoin()
 	{
-		// The loop variable hides the inherited gameObject property. Inside the loop it names each
-		// old coin sprite.
-		foreach(GameObject gameObject in bonusCoinList)
+		foreach(GameObject oldCoinNum in bonusCoinList)
 		{
-			Destroy(gameObject);
+			Destroy(oldCoinNum);
 		}
 		
 		bonusCoinList.Clear();
@@ -631,12 +629,12 @@ public class GameManagerNotification : MonoBehaviour {
 		// three sprites at x = 0, 32 and 64.
 		for(int i = 0; i < coinChars.Length; i++)
 		{
-			GameObject gameObject = Instantiate(Resources.Load(Util.MakeLoadPrefabPath("pre_mission_coin"))) as GameObject;
-			gameObject.transform.parent = objMissionCoin.transform;
-			gameObject.transform.localPosition = new Vector3(32 * i, 0, 0);
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.GetComponent<UISprite>().spriteName = "img_timenum2_0" + coinChars[i].ToString();
-			bonusCoinList.Add(gameObject);			
+			GameObject coinNum = Instantiate(Resources.Load(Util.MakeLoadPrefabPath("pre_mission_coin"))) as GameObject;
+			coinNum.transform.parent = objMissionCoin.transform;
+			coinNum.transform.localPosition = new Vector3(32 * i, 0, 0);
+			coinNum.transform.localScale = Vector3.one;
+			coinNum.GetComponent<UISprite>().spriteName = "img_timenum2_0" + coinChars[i].ToString();
+			bonusCoinList.Add(coinNum);			
 		}
 		
 		// The coin group appears 0.9s after the digits are built, so it lands after the mission
@@ -749,8 +747,7 @@ public class GameManagerNotification : MonoBehaviour {
 		if(statusCode != 0)
 		{
 			UIUtil.RemovePopup();
-			// The error popup is given the handler names by string, so renaming CallbackGameOver,
-			// CallbackHome or VSResultCallback would break that popup.
+			// The error popup is given the handler names by string.
 			UIUtil.ErrorPopupBuilder(mPanel.transform.parent, "CallbackGameOver", "CallbackHome", "VSResultCallback", statusCode, jsonString);
 		}
 		else

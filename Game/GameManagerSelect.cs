@@ -121,8 +121,8 @@ public class GameManagerSelect : MonoBehaviour
     {
         mgrMas              = gameObject.GetComponent<GameManagerMaster>();
 
-        selNumImgs          = new UISprite[3];
-        selNums             = new int[3];
+        selNumImgs          = new UISprite[Util.NUM_COUNT];
+        selNums             = new int[Util.NUM_COUNT];
         inputBtnList        = new List<UIButton>();
 
         
@@ -169,14 +169,14 @@ public class GameManagerSelect : MonoBehaviour
 
         if(mgrMas.IsMatching())
         {
-            for (int j = 0; j < 3; j++)
+            for (int j = 0; j < Util.NUM_COUNT; j++)
             {
                 objsSelNum[j].SetActive(false);
             }
         }
         else
         {
-            for (int j = 0; j < 3; j++)
+            for (int j = 0; j < Util.NUM_COUNT; j++)
             {
                 objsSelNum[j].SetActive(false);
             }
@@ -278,7 +278,7 @@ public class GameManagerSelect : MonoBehaviour
 
     private void InitAllSelNumImg()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Util.NUM_COUNT; i++)
         {
             InitSelNumImg(i);
         }
@@ -320,8 +320,8 @@ public class GameManagerSelect : MonoBehaviour
 
     private void MakeDefenceCard()
     {
-        objsDefenceCard     = new GameObject[3];
-        for(int i = 0; i < 3; i++)
+        objsDefenceCard     = new GameObject[Util.NUM_COUNT];
+        for(int i = 0; i < Util.NUM_COUNT; i++)
         {
             objsDefenceCard[i] = Instantiate(Resources.Load(Util.MakeLoadPrefabPath(loadPath_selNum))) as GameObject;
             objsDefenceCard[i].transform.parent        = objDefenceCard.transform;  
@@ -338,8 +338,8 @@ public class GameManagerSelect : MonoBehaviour
 
     private void MakeSelectedNumCard()
     {
-        objsSelNum = new GameObject[3];
-        for (int i = 0 ; i < 3; i++)
+        objsSelNum = new GameObject[Util.NUM_COUNT];
+        for (int i = 0 ; i < Util.NUM_COUNT; i++)
         {
             objsSelNum[i] = Instantiate(Resources.Load(Util.MakeLoadPrefabPath(loadPath_selNum))) as GameObject;
             objsSelNum[i].transform.parent        = objsSelectedNum.transform;     
@@ -388,7 +388,7 @@ public class GameManagerSelect : MonoBehaviour
 
     public void CallbackPlayMatch()
     {
-        if ((bool)mPanel)
+        if (mPanel)
         {
             mPanel.SetActive(true);
             if (objTitleFirstNum.activeInHierarchy)
@@ -429,7 +429,7 @@ public class GameManagerSelect : MonoBehaviour
 
     public void CallbackSelectFirstNum()
     {
-        if ((bool)mPanel)
+        if (mPanel)
         {
             mPanel.SetActive(true);
         }
@@ -572,7 +572,7 @@ public class GameManagerSelect : MonoBehaviour
     public void CallbackResetSelNum()
     {
         mIsFull = false;
-        for(int i = 0; i < 3; i++)
+        for(int i = 0; i < Util.NUM_COUNT; i++)
         {
             if(selNums[i] != -1)
             {
@@ -658,9 +658,9 @@ public class GameManagerSelect : MonoBehaviour
         selNums = GameUtil.MakeRandomNum(selNums);
     }
 
-    public void SetPanelVisible(bool bo)
+    public void SetPanelVisible(bool visible)
     {
-        mPanel.SetActive(bo);
+        mPanel.SetActive(visible);
     }
 
     public void CallBackShowDefCard(int idx)
@@ -926,7 +926,7 @@ public class GameManagerSelect : MonoBehaviour
                     playNumberSelectAck.Print();
 
                     GameResultData result       = new GameResultData(GameResultData.ResultType.PLAYER_RESULT);
-                    for (int i = 0; i < 3; i++)
+                    for (int i = 0; i < Util.NUM_COUNT; i++)
                     {
                         int               num   = playNumberSelectAck.m_select_number[i];
                         if (num > INPUT_NUM_COUNT)
@@ -958,7 +958,7 @@ public class GameManagerSelect : MonoBehaviour
                     playNumberSelectAck.Print();
 
                     GameResultData result       = new GameResultData(GameResultData.ResultType.ENEMY_RESULT);
-                    for (int i = 0; i < 3; i++)
+                    for (int i = 0; i < Util.NUM_COUNT; i++)
                     {
                         int               num   = playNumberSelectAck.m_select_number[i];
                         if (num > INPUT_NUM_COUNT)
@@ -996,7 +996,7 @@ public class GameManagerSelect : MonoBehaviour
             if (mgrMas.IsUserDefence())
             {
                 GameResultData result = new GameResultData(GameResultData.ResultType.ENEMY_RESULT);
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < Util.NUM_COUNT; i++)
                 {
                     GameNumResult nr = new GameNumResult();
                     nr.SetNum(-1);
@@ -1017,7 +1017,7 @@ public class GameManagerSelect : MonoBehaviour
             else
             {
                 GameResultData result = new GameResultData(GameResultData.ResultType.PLAYER_RESULT);
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < Util.NUM_COUNT; i++)
                 {
                     GameNumResult nr = new GameNumResult();
                     nr.SetNum(-1);

@@ -36,15 +36,14 @@ public class GameManagerSideSelect : MonoBehaviour {
 		objPlayerSideSpr = mPanel.transform.Find ("spr_text_player_side").gameObject;
 		objEnemySideSpr = mPanel.transform.Find ("spr_text_enemy_side").gameObject;
 
-		int ee = UserDataManager.GetInstance().Emblem;
+		int emblem = UserDataManager.GetInstance().Emblem;
 		spr_my_char_emblem = mCommonPanel.transform.Find ("Anchor_Bottom_Left/obj_emblemL/spr_emblem").GetComponent<UISprite> ();
 		// Only the last two digits of the emblem id pick the sprite, e.g. emblem 1203 gives
 		// "img_emblem03"; a result of 10 or more gives "img_emblem010".
-		spr_my_char_emblem.spriteName = "img_emblem0"+ee%100;
-		ee = 0;
-		ee = EnemyDataManager.GetInstance().Emblem;
+		spr_my_char_emblem.spriteName = "img_emblem0"+emblem%100;
+		emblem = EnemyDataManager.GetInstance().Emblem;
 		spr_enemy_char_emblem = mCommonPanel.transform.Find ("Anchor_Bottom_Right/obj_emblemR/spr_emblem").GetComponent<UISprite> ();
-		spr_enemy_char_emblem.spriteName = "img_emblem0"+ee%100;
+		spr_enemy_char_emblem.spriteName = "img_emblem0"+emblem%100;
 
 		sprAI = mCommonPanel.transform.Find ("Anchor_Bottom_Right/spr_ai").GetComponent<UISprite> ();
 	}
@@ -63,12 +62,11 @@ public class GameManagerSideSelect : MonoBehaviour {
 		objPlayerSideSpr.SetActive(false);
 		objEnemySideSpr.SetActive(false);
 
-		int ee = 0;
-		ee = UserDataManager.GetInstance().Emblem;
-		spr_my_char_emblem.spriteName = "img_emblem0"+ee%100;
-		ee = 0;
-		ee = EnemyDataManager.GetInstance().Emblem;
-		spr_enemy_char_emblem.spriteName = "img_emblem0"+ee%100;
+		int emblem = 0;
+		emblem = UserDataManager.GetInstance().Emblem;
+		spr_my_char_emblem.spriteName = "img_emblem0"+emblem%100;
+		emblem = EnemyDataManager.GetInstance().Emblem;
+		spr_enemy_char_emblem.spriteName = "img_emblem0"+emblem%100;
 	}
 
 	/// <summary>

@@ -17,7 +17,7 @@ public class GameUtil
 	public static int[] SelectRandomNum(List<int> remain)
 	{
 		List<int> pool = new List<int>(remain);
-		int[] nums = new int[3];
+		int[] nums = new int[Util.NUM_COUNT];
 		for (int i = 0; i < nums.Length; i++)
 		{
 			nums[i] = SelectRandomOneNum(pool);

@@ -36,9 +36,9 @@ public class GangsterItem : MonoBehaviour
 		currentCharCnt = CHAR_COUNT;
 		// 3 frames at 24 fps is 0.125 s per cycle, times 3 cycles gives a 0.375 s shooting burst
 		// per round.
-		SHOOT_DURATION = (float)SHOOT_ANI_SPRITE_CNT/(float)ANI_FPS*SHOOT_ANI_SPRITE_CNT;
+		SHOOT_DURATION = (float)SHOOT_ANI_SPRITE_CNT/ANI_FPS*SHOOT_ANI_SPRITE_CNT;
 		// One shot mark every 0.125 s, so about three marks per burst.
-		SHOT_MARK_WAIT_DURATION = (float)SHOOT_ANI_SPRITE_CNT/(float)ANI_FPS;
+		SHOT_MARK_WAIT_DURATION = (float)SHOOT_ANI_SPRITE_CNT/ANI_FPS;
 
 		mgrMas = GameObject.FindGameObjectWithTag ("GM").GetComponent<GameManagerMaster> ();
 

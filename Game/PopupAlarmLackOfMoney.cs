@@ -42,9 +42,9 @@ public class PopupAlarmLackOfMoney : PopupBase
 	/// <summary>
 	/// Must be called before SetObject, because SetObject runs Init and the branch is chosen there.
 	/// </summary>
-	public void SetIsGotoShop(bool bo)
+	public void SetIsGotoShop(bool gotoShop)
 	{
-		isGotoShop = bo;
+		isGotoShop = gotoShop;
 		mConfirmFunctionName = "CallbackRemoveExtraPlayPopup";
 	}
 
