@@ -3,5 +3,5 @@
 /// </summary>
 public enum Gotcha
 {
-	MAX = (int)GotchaType.ONE_TWO_THREE + 1,
+	MAX = GotchaType.ONE_TWO_THREE + 1,
 }

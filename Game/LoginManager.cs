@@ -548,10 +548,10 @@ public partial class LoginManager : MonoBehaviour
     /// <summary>
     /// 로그인, 게스트 버튼 활성화 처리
     /// </summary>
-    public void SetTouchable(bool bo)
+    public void SetTouchable(bool touchable)
     {
-        objLoginBtn.GetComponent<Collider>().enabled = bo;
-        objGuestBtn.GetComponent<Collider>().enabled = bo;
+        objLoginBtn.GetComponent<Collider>().enabled = touchable;
+        objGuestBtn.GetComponent<Collider>().enabled = touchable;
     }
 
     private void CallbackErrorYes()
@@ -574,9 +574,7 @@ public partial class LoginManager : MonoBehaviour
         {
             mLoadingPanel.gameObject.SetActive(true);
 
-            int nMethod = PlayerPrefs.GetInt("LoginMethod", (int)LoginMethod.guest);
-
-            method = (LoginMethod)nMethod;
+            method = (LoginMethod)PlayerPrefs.GetInt("LoginMethod", (int)LoginMethod.guest);
 
             doLogin();
         }

@@ -296,9 +296,9 @@ public partial class MainMenuManager : MonoBehaviour
 					}
 					break;
 				case ShopItemType.PACKAGE:
-					// The package icon suffix cycles with Index modulo GOTCHA_CASH, plus 1, so it
+					// The package icon suffix cycles with Index modulo 10, plus 1, so it
 					// starts at 1.
-					itemIcon.spriteName = "img_chargebtnicon8" + (data.Index % GOTCHA_CASH + 1);
+					itemIcon.spriteName = "img_chargebtnicon8" + (data.Index % 10 + 1);
 					itemIcon.width = 110;
 					itemIcon.height = 130;
 					newItem.Find("obj_item_amount").gameObject.SetActive(false);
@@ -515,18 +515,18 @@ public partial class MainMenuManager : MonoBehaviour
 		}
 		int number = index + 1;
 
-		// Ranks are 1-based (index + 1). Below GOTCHA_CASH one digit sprite is used; otherwise the
-		// number is split into a quotient and a remainder by GOTCHA_CASH across two sprites. Only
+		// Ranks are 1-based (index + 1). Below 10 one digit sprite is used; otherwise the
+		// number is split into a quotient and a remainder by 10 across two sprites. Only
 		// two slots exist, so larger values do not fit.
-		if (number < GOTCHA_CASH)
+		if (number < 10)
 		{
 			item.Find("obj_rank_num/obj_num_double").gameObject.SetActive(false);
 			item.Find("obj_rank_num/obj_num_single/spr_num_1").GetComponent<UISprite>().spriteName = "img_rankingnum1_0" + number;
 		}
 		else
 		{
-			int first = number / GOTCHA_CASH;
-			int second = number % GOTCHA_CASH;
+			int first = number / 10;
+			int second = number % 10;
 			item.Find("obj_rank_num/obj_num_single").gameObject.SetActive(false);
 			item.Find("obj_rank_num/obj_num_double/spr_num_1").GetComponent<UISprite>().spriteName = "img_rankingnum1_0" + first;
 			item.Find("obj_rank_num/obj_num_double/spr_num_2").GetComponent<UISprite>().spriteName = "img_rankingnum1_0" + second;

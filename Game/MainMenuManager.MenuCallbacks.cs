@@ -209,7 +209,7 @@ public partial class MainMenuManager : MonoBehaviour {
 
 		objBtnCharPurchase.SetActive(true);
 		btnCharPurchase.transform.GetComponent<UIImageButton>().isEnabled = true;
-		UISprite btnCharPurchaseSpr = ((UISprite)btnCharPurchase.transform.Find("spr_text").GetComponent<UISprite>());
+		UISprite btnCharPurchaseSpr = btnCharPurchase.transform.Find("spr_text").GetComponent<UISprite>();
 		btnCharPurchaseSpr.alpha = 1.0f;
 		if (UserDataManager.GetInstance().IsBoughtThisChar(charType, false)) {
 			btnCharPurchaseSpr.spriteName = "txt_equip_kr";
@@ -296,7 +296,7 @@ public partial class MainMenuManager : MonoBehaviour {
 		CharacterObject charObj = UserDataManager.GetInstance().GetBoughtChar(charSelectedItem);
 		CharacterType charType = charObj.CharType;
 		
-		UISprite btnCharPurchaseSpr = ((UISprite)btnCharPurchase.transform.Find("spr_text").GetComponent<UISprite>());
+		UISprite btnCharPurchaseSpr = btnCharPurchase.transform.Find("spr_text").GetComponent<UISprite>();
 		if (UserDataManager.GetInstance().IsEquippedChar(charType)) {
 			btnCharPurchaseSpr.alpha = 1.0f;
 			UserDataManager.GetInstance().EquipThisChar(CharacterType.NONE);
@@ -310,9 +310,7 @@ public partial class MainMenuManager : MonoBehaviour {
 			// A half-transparent label marks the button as used for the character just equipped.
 			btnCharPurchaseSpr.alpha = 0.5f;
 
-			int idx = charSelectedItem;
-
-			UserDataManager.GetInstance().EquipThisChar(idx);
+			UserDataManager.GetInstance().EquipThisChar(charSelectedItem);
 			UIUtil.MakePopup<PopupCharacterEquippedSuccessfully>(anchor.transform);
 
 			int currentCharThumbIndex = 0;
@@ -372,8 +370,7 @@ public partial class MainMenuManager : MonoBehaviour {
 	}
 
 	public void CallbackShopClickedItem(int idx) {
-		List<GameObject> itemList = new List<GameObject>();
-		itemList = itemsShopList[selectedItemType];
+		List<GameObject> itemList = itemsShopList[selectedItemType];
 
 		SetItemNormalization(itemList);
 
@@ -457,7 +454,7 @@ public partial class MainMenuManager : MonoBehaviour {
 		// selectedItemType is the shop tab index; it is turned into a ShopItemType by parsing its
 		// decimal text, so the tab order in shopScrollPanelsList must match the enum's numeric
 		// values.
-		ShopItemType type = (ShopItemType) (int)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
+		ShopItemType type = (ShopItemType)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
 		int idx = selectedItemIndex;
 		List<ShopItemData> itemList = ShopItemLoadManager.GetInstance().GetItemList(type);
 		ShopItemData shopItem = itemList[ idx ];
@@ -559,7 +556,7 @@ public partial class MainMenuManager : MonoBehaviour {
 	}
 
 	public void CallbackConfirmBuyCash() {
-		ShopItemType type = (ShopItemType) (int)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
+		ShopItemType type = (ShopItemType)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
 		int idx = selectedItemIndex;
 		List<ShopItemData> itemList = ShopItemLoadManager.GetInstance().GetItemList(type);
 		ShopItemData shopItem = itemList[ idx ];
@@ -571,7 +568,7 @@ public partial class MainMenuManager : MonoBehaviour {
 	}
 
 	public void CallbackConfirmBuyItem() {
-		ShopItemType type = (ShopItemType) (int)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
+		ShopItemType type = (ShopItemType)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
 		int idx = selectedItemIndex;
 		List<ShopItemData> itemList = ShopItemLoadManager.GetInstance().GetItemList(type);
 		ShopItemData shopItem = itemList[ idx ];
@@ -601,7 +598,7 @@ public partial class MainMenuManager : MonoBehaviour {
 			UIUtil.RemovePopup();
 			// The retry callback depends on the tab: a cash purchase retries by resending the
 			// stored receipt, anything else retries the whole confirm step.
-			ShopItemType type = (ShopItemType) (int)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
+			ShopItemType type = (ShopItemType)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
 			if(type == ShopItemType.CASH) {
 				UIUtil.ErrorPopupBuilder(anchor.transform, "CallbackConfirmBuyCash", null, "buyCallback", statusCode, jsonString);
 			} else {
@@ -614,7 +611,7 @@ public partial class MainMenuManager : MonoBehaviour {
 		
 		// The selection is read again after the reply, so switching tab or item while the request
 		// is pending changes which item the success popup shows.
-		ShopItemType type2 = (ShopItemType) (int)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
+		ShopItemType type2 = (ShopItemType)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
 		int idx = selectedItemIndex;
 		List<ShopItemData> itemList = ShopItemLoadManager.GetInstance().GetItemList(type2);
 		ShopItemData shopItem = itemList[ idx ];
@@ -663,7 +660,7 @@ public partial class MainMenuManager : MonoBehaviour {
 			SetBtnTouchable(false);
 			this.MakePopup<PopupAlarm>(TextLoadManager.GetInstance().LocaleText("~buynotitem"));
 		} else {
-			ShopItemType type = (ShopItemType) (int)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
+			ShopItemType type = (ShopItemType)Enum.Parse(typeof(ShopItemType), selectedItemType.ToString());
 			int idx = selectedItemIndex;
 			List<ShopItemData> itemList = ShopItemLoadManager.GetInstance().GetItemList(type);
 			ShopItemData shopItem = itemList[ idx ];
@@ -712,7 +709,7 @@ public partial class MainMenuManager : MonoBehaviour {
 			if(type == ShopItemType.CHAR) {
 				// For the character tab the shop list position is used directly as the
 				// CharacterType value, so the list order must follow the enum.
-				CharacterType charType = (CharacterType)(CharacterType)Enum.ToObject(typeof(CharacterType), idx);
+				CharacterType charType = (CharacterType)Enum.ToObject(typeof(CharacterType), idx);
 				if(UserDataManager.GetInstance().IsBoughtThisChar(charType, true)) { // 이미 구매한 캐릭
 					SetBtnTouchable(false);
 					this.MakePopup<PopupAlarmBoughtExistedChar>(shopItem);
@@ -839,9 +836,8 @@ public partial class MainMenuManager : MonoBehaviour {
 	public void CallbackEquipChar() {
 		CallbackRemovePopup();
 
-		int idx = charSelectedItem;
 		UpdateEquippedCharUI();
-		CallbackClickedChar(idx);
+		CallbackClickedChar(charSelectedItem);
 	}
 	
 	public void CallbackStartGame() {

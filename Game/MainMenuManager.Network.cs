@@ -426,8 +426,8 @@ public partial class MainMenuManager : MonoBehaviour
 		// 엠블럼 시간 체크 - 서버에 요청은 한큐만
 		if(UserDataManager.GetInstance().Emblem > 0 && !mbEmblemEndAck )
 		{
-			DateTime eembEndTime = UserDataManager.GetInstance().GetEmblemEndTime();
-			if(DateTime.Compare(eembEndTime, DateTime.Now) < 0)
+			DateTime emblemEndTime = UserDataManager.GetInstance().GetEmblemEndTime();
+			if(DateTime.Compare(emblemEndTime, DateTime.Now) < 0)
 			{
 				JSONClass json = new JSONClass();
 				json["SRID"] = UserDataManager.GetInstance().ClientID;

@@ -58,7 +58,7 @@ public partial class MainMenuManager : MonoBehaviour {
 
 		// The ready sound plays from its own prefab instance, and the main menu music is removed
 		// so the two never sound together.
-		GameObject readyEffectSound = Instantiate(Resources.Load(Util.MakeLoadPrefabPath("pre_ready_sound"))) as GameObject;
+		Instantiate(Resources.Load(Util.MakeLoadPrefabPath("pre_ready_sound")));
 
 		Util.DeleteSound(audioMain);
 		isFirstPlayMainSound = false;
@@ -686,7 +686,7 @@ public partial class MainMenuManager : MonoBehaviour {
         foreach (RankingResultData data in rankList)
         {
             GameObject rankItem = Instantiate(Resources.Load(loadPath_totalRankMainObj)) as GameObject;
-            rankItem.transform.parent = scrollPanelMainRank[0].transform;
+            rankItem.transform.parent = scrollPanelMainRank[(int)E_RANKING_TAB.WEIK].transform;
             // Rows are placed 55 units apart before the grid repositions them, so row 3 starts at
             // y = -165.
             rankItem.transform.localPosition = new Vector3(0, -55 * count, 0);
@@ -792,8 +792,8 @@ public partial class MainMenuManager : MonoBehaviour {
         }
 
         UserDataManager.GetInstance().RewardReview = true;
-        // The reward adds RANK_COUNT to the cash balance.
-        UserDataManager.GetInstance().SetCashAmount(UserDataManager.GetInstance().GetCashAmount() + RANK_COUNT);
+        // The reward adds 20 to the cash balance.
+        UserDataManager.GetInstance().SetCashAmount(UserDataManager.GetInstance().GetCashAmount() + 20);
         UpdateCashUI();
     }
 

@@ -54,9 +54,8 @@ public partial class MainMenuManager : MonoBehaviour
             GameObject go = Instantiate(Resources.Load("Prefab/pre_shop_num")) as GameObject;
             go.transform.parent = objCash.transform;
             go.transform.localScale = Vector3.one;
-            // Digits run left to right, 18 units apart, starting at an x offset equal to
-            // MAX_AD_COUNT.
-            go.transform.localPosition = new Vector3(MAX_AD_COUNT + 18 * i, 2f, 0f);
+            // Digits run left to right, 18 units apart, starting at an x offset of 15.
+            go.transform.localPosition = new Vector3(15 + 18 * i, 2f, 0f);
             go.transform.GetChild(0).GetComponent<UISprite>().spriteName = imgPath_shopItemNum + strPrice[i].ToString();
         }
     }
@@ -90,16 +89,16 @@ public partial class MainMenuManager : MonoBehaviour
     private void UpdatePercentUp(Transform anchor, ShopItemData data)
     {
         GameObject objPercent = anchor.Find("obj_item_percent_up").gameObject;
-        int row = data.GetPercentUp();
+        int percentUp = data.GetPercentUp();
         // A zero bonus hides the percent badge entirely, and no digit objects are created.
-        if (row == 0)
+        if (percentUp == 0)
         {
             objPercent.SetActive(false);
         }
         else
         {
             objPercent.SetActive(true);
-            char[] arr = row.ToString().ToCharArray();
+            char[] arr = percentUp.ToString().ToCharArray();
             for (int i = 0; i < arr.Length; i++)
             {
                 GameObject go = Instantiate(Resources.Load(Util.MakeLoadPrefabPath("pre_shop_item_percent_num"))) as GameObject;
@@ -447,14 +446,14 @@ public partial class MainMenuManager : MonoBehaviour
             char[] arr = sAmount.ToCharArray();
             GameObject go = Instantiate(Resources.Load("Prefab/pre_inventory_time_num")) as GameObject;
             go.transform.parent = parent;
-            // Digits step left from x=49 by GOTCHA_CASH per digit, ones digit first.
-            go.transform.localPosition = new Vector3(49 - GOTCHA_CASH * i, sprSign.transform.localPosition.y, 0);
+            // Digits step left from x=49 by 10 per digit, ones digit first.
+            go.transform.localPosition = new Vector3(49 - 10 * i, sprSign.transform.localPosition.y, 0);
             go.transform.localScale = Vector3.one;
             go.transform.Find("spr_num").GetComponent<UISprite>().spriteName = "num_itemsec_0" + arr[sAmount.Length - i - 1];
         }
 
         //위치조정
-        sprSign.transform.localPosition = new Vector3(49 - sAmount.Length * GOTCHA_CASH, sprSign.transform.localPosition.y, 0);
+        sprSign.transform.localPosition = new Vector3(49 - sAmount.Length * 10, sprSign.transform.localPosition.y, 0);
     }
 
     private void SetCharTypeUINormalization(int index)
@@ -628,9 +627,9 @@ public partial class MainMenuManager : MonoBehaviour
         }
     }
 
-    public void SetTouchable(bool bo)
+    public void SetTouchable(bool touchable)
     {
-        this.SetBtnTouchable(bo);
+        this.SetBtnTouchable(touchable);
     }
 
     private void SetBtnTouchable(bool touchable)

@@ -215,10 +215,10 @@ public class UserDataManager
     /// <summary>
     /// 声音的onoff
     /// </summary>
-    /// <param name="bo"></param>
-    public void SetSoundTurnOnOrOff(bool bo)
+    /// <param name="isOn"></param>
+    public void SetSoundTurnOnOrOff(bool isOn)
     {
-        isSoundTurnOn = bo;
+        isSoundTurnOn = isOn;
     }
 
     public bool GetIsSoundTurnOn()
@@ -253,9 +253,9 @@ public class UserDataManager
     /// <returns></returns>
     public bool IsBallUIFull()
     {
-        // Uses a fixed threshold of 5 for the UI, separate from the Util.BALL_COUNT limit used by
-        // IsBallFull.
-        return (ballAmount >= 5);
+        // Uses the fixed Util.UI_BALL_MAX threshold for the UI, separate from the Util.BALL_COUNT
+        // limit used by IsBallFull.
+        return (ballAmount >= Util.UI_BALL_MAX);
     }
 
     /// <summary>
@@ -712,7 +712,7 @@ public class UserDataManager
 
             // The next-ball time is stored as an absolute stamp: the current time plus the
             // server's relative nextBallDate offset.
-            lastTimeStamp = (long)Util.GetCurrentTimeStamp() + (long)rawdata["nextBallDate"].AsInt;
+            lastTimeStamp = Util.GetCurrentTimeStamp() + rawdata["nextBallDate"].AsInt;
             
             characterName = (string)rawdata["name"];
             ballAmount = rawdata["ballAmount"].AsInt;
@@ -789,7 +789,6 @@ public class UserDataManager
 
             /// current CHARA
             int equip_index = rawdata["MyManager"].AsInt;
-            int remainingTime = rawdata["MyManagerSeconds"].AsInt;
 
             // MyManager uses the same one-based scheme: 0 is NONE, and n is type n - 1.
             if (equip_index == 0)
@@ -833,7 +832,7 @@ public class UserDataManager
         GotchaFreeCount = rawdata["gachaAmount"].AsInt;
         // This refresh reads a subset of the login reply. Name, SRID, best and total records,
         // emblem and ad count keep their earlier values.
-        lastTimeStamp = (long)Util.GetCurrentTimeStamp() + (long)rawdata["nextBallDate"].AsInt;
+        lastTimeStamp = Util.GetCurrentTimeStamp() + rawdata["nextBallDate"].AsInt;
         ballAmount = rawdata["ballAmount"].AsInt;
         cashAmount = rawdata["cashAmount"].AsInt;
         coinAmount = rawdata["coinAmount"].AsInt;
@@ -885,7 +884,6 @@ public class UserDataManager
         // Equipping runs after the character list is rebuilt so the selected index refers to the
         // new list.
         int equip_index = rawdata["MyManager"].AsInt;
-        int remainingTime = rawdata["MyManagerSeconds"].AsInt;
 
         if (equip_index == 0)
         {
@@ -918,14 +916,14 @@ public class UserDataManager
                 int setIndex = rawdata["value"]["index"].AsInt;
                 // Same last-two-digits decoding as the login parse. Index 403 gives type 2. A
                 // remainder of 0 would cast to -1 here rather than to NONE.
-                CharacterType characterIndex = (CharacterType)((setIndex % 100) - 1);
+                CharacterType characterType = (CharacterType)((setIndex % 100) - 1);
 
                 // Three paths. When no match is found with purchased set, an already owned type
                 // gets its count added and its time reset. An unowned type is added as a new
                 // entry. Otherwise only the time and end time are refreshed.
-                if (!IsBoughtThisChar(characterIndex, true))
+                if (!IsBoughtThisChar(characterType, true))
                 {
-                    if (IsBoughtThisChar(characterIndex, false))
+                    if (IsBoughtThisChar(characterType, false))
                     {
                         for (int i = 0; i < boughtCharList.Count; i++)
                         {
@@ -943,7 +941,7 @@ public class UserDataManager
                     {
                         CharacterObject newChar = new CharacterObject();
                         newChar.Index = setIndex;
-                        newChar.CharType = characterIndex;
+                        newChar.CharType = characterType;
                         newChar.Count = rawdata["value"]["count"].AsInt;
                         newChar.RemainingTime = rawdata["value"]["time"].AsInt;
                         newChar.EndTime = DateTime.Now.AddSeconds(newChar.RemainingTime);
@@ -954,7 +952,7 @@ public class UserDataManager
                 {
                     for (int i = 0; i < boughtCharList.Count; i++)
                     {
-                        if (boughtCharList[i].Index == setIndex && boughtCharList[i].CharType == characterIndex)
+                        if (boughtCharList[i].Index == setIndex && boughtCharList[i].CharType == characterType)
                         {
                             boughtCharList[i].RemainingTime = rawdata["value"]["time"].AsInt;
                             boughtCharList[i].EndTime = DateTime.Now.AddSeconds(boughtCharList[i].RemainingTime);
@@ -1132,7 +1130,6 @@ public class UserDataManager
         // The rank point goes through SetRankPoint, so a negative value is stored as 0.
         coinAmount = rawdata["coinAmount"].AsInt;
         this.SetRankPoint(rawdata["rankPoint"].AsInt);
-        int restoreRP = rawdata["restoreRP"].AsInt;
     }
 
     public int WinStreak
