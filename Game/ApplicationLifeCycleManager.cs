@@ -118,11 +118,6 @@ public class ApplicationLifeCycleManager : MonoBehaviour
 						}
 						else
 						{
-							string resultHexdecimal = string.Empty;
-							for (int i = 0; i < size; i++)
-							{
-								resultHexdecimal += "[" + i + "]" + " = " + recvBuffer[i] + ";" + "\n";
-							}
 							SocketManger.RecvEvent((PacketType)nbpBase.m_type, pktBytes);
 						}
 						// Any received packet re-enables both alive sends.
@@ -176,22 +171,22 @@ public class ApplicationLifeCycleManager : MonoBehaviour
 
 	public void WorkerThreadSendManager()
 	{
-		bool b = false;
+		bool ackTurn = false;
 
-		int sendCount = 0;
+		int missCount = 0;
 		long missedTick = 0;
 
 		while (SocketManger.binding)
 		{
-			b = !b;
+			ackTurn = !ackTurn;
 			try
 			{
-				if (b && SocketManger.aliveSendAck == true)
+				if (ackTurn && SocketManger.aliveSendAck == true)
 				{
 
 					SocketManger.sendAliveAck();
 				}
-				if (!b && SocketManger.aliveSendNul == true)
+				if (!ackTurn && SocketManger.aliveSendNul == true)
 				{
 
 					SocketManger.sendAliveAck();
@@ -207,17 +202,17 @@ public class ApplicationLifeCycleManager : MonoBehaviour
 						{
 							m_AliveTickCount = now;
 							missedTick = now;
-							sendCount++;
+							missCount++;
 						}
 						else if (m_AliveTickCount != missedTick)
 						{
-							sendCount = 0;
+							missCount = 0;
 						}
 					}
 
 					// Misses 1 to 3 resend the connection; the 4th rebinds the socket before
 					// resending.
-					switch (sendCount)
+					switch (missCount)
 					{
 						case 1:
 						case 2:

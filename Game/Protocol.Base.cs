@@ -89,7 +89,7 @@ public class Sequence
 	{
 		if(BitConverter.IsLittleEndian) 
 		{
-			return new Sequence(){mValue = (ushort)Util.BytesToReverse(mValue)};
+			return new Sequence(){mValue = Util.BytesToReverse(mValue)};
 		}
 		return this;
 	}

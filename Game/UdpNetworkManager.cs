@@ -84,13 +84,13 @@ public class UdpNetworkManager
 		if (!binding) {
 			ip = ISingleton<GameSetting>.Instance.relayHost;
 			port = ISingleton<GameSetting>.Instance.relayPort;
-			IPAddress tcpnbIPNB = Dns.GetHostAddresses(ip)[0];
-			IPEndPoint forUDPip = new IPEndPoint(tcpnbIPNB, port);
+			IPAddress relayAddress = Dns.GetHostAddresses(ip)[0];
+			IPEndPoint relayEndPoint = new IPEndPoint(relayAddress, port);
 			udpSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
 			// Port 0 lets the OS choose a free local port.
 			localEndPoint = new IPEndPoint(IPAddress.Any, 0);
-			remoteEndPoint = forUDPip;
+			remoteEndPoint = relayEndPoint;
 			udpSocket.Bind(localEndPoint);
 			// 리시버
 			Receiver();
@@ -230,7 +230,7 @@ public class UdpNetworkManager
 			
 			byte[] data = Util.SerializeToRaw<T>(sendPacket);
 
-			int length = udpSocket.Send (data);
+			udpSocket.Send (data);
 			
 		} catch (Exception ex) {
 		}
@@ -381,7 +381,7 @@ public class UdpNetworkManager
 			// Stores the state so the retry popup can restart the same loop.
 			loopTime = TIME_CHECK_LOOP_COUNT;
 			loopSended = true;
-			currentLoopPacket = (NBPBase)sendPacket;
+			currentLoopPacket = sendPacket;
 			currentUnityClass = unityClass;
 			currentLoopSec = sec;
 			currentLoopType = typeof(T);

@@ -27,7 +27,6 @@ namespace RUDP
         /// </summary>
         public static byte[] HMAC_SHA1(byte[] message)
         {
-            System.Text.ASCIIEncoding encoder = new System.Text.ASCIIEncoding();
             System.Security.Cryptography.HMACSHA1 hmac = new System.Security.Cryptography.HMACSHA1(HmacRootKey);
 
             byte[] hashValue = hmac.ComputeHash(message);
@@ -92,10 +91,10 @@ namespace RUDP
 
 			Array.Copy (bw_size, 0, bytes, 0, bw_size.Length);
 			// The id goes right after the 4-byte size, at offset 4; the type follows at offset 20.
-			Array.Copy (m_xluuid.mUUID, 0, bytes, m_sizeSIZE, 16); 
+			Array.Copy (m_xluuid.mUUID, 0, bytes, m_sizeSIZE, XLUUID.XLUUID_SHA1_SIZE); 
 
 
-			Array.Copy (bw_type, 0, bytes, m_sizeSIZE + 16, m_typeSIZE); 
+			Array.Copy (bw_type, 0, bytes, m_sizeSIZE + XLUUID.XLUUID_SHA1_SIZE, m_typeSIZE); 
 			return bytes;
 		}
 
@@ -187,7 +186,7 @@ namespace RUDP
         /// </summary>
         public void SetNumber(int[] nums)
         {
-             for(int i =0  ; i<3 ; ++i) this.m_number_set[i] = (Byte)nums[i];
+             for(int i =0  ; i<PRE_NUMSET_SIZE ; ++i) this.m_number_set[i] = (Byte)nums[i];
         }
 
 
@@ -258,16 +257,16 @@ namespace RUDP
 			// the error code comes first, then the type, then the size.
 			if( BitConverter.IsLittleEndian )
 			{
-				var ArrayFirst64byte = Util.SubArray<byte>(bytes, 0 , SizeOfForType());
+				var header = Util.SubArray<byte>(bytes, 0 , SizeOfForType());
 				
-				Array.Reverse( ArrayFirst64byte );
+				Array.Reverse( header );
 				
-				this.m_size 	=	(int)BitConverter.ToUInt32(ArrayFirst64byte, 4);
-				this.m_type	=	BitConverter.ToUInt16(ArrayFirst64byte, 2);
-				this.m_error_code	=	BitConverter.ToUInt16(ArrayFirst64byte, 0);
+				this.m_size 	=	(int)BitConverter.ToUInt32(header, 4);
+				this.m_type	=	BitConverter.ToUInt16(header, 2);
+				this.m_error_code	=	BitConverter.ToUInt16(header, 0);
 			}else{
 
-				//ArrayFirst64byte 안만들어도 됨 
+				//header 안만들어도 됨 
 				this.m_size 	=	(int)BitConverter.ToUInt32(bytes, 0);
 				this.m_type	=	BitConverter.ToUInt16(bytes, 4);
 				this.m_error_code	=	BitConverter.ToUInt16(bytes, 6);
@@ -548,10 +547,10 @@ namespace RUDP
 		/// </summary>
 		public string GetRoomKey(){
 			
-			string rooms = string.Empty;
-			foreach(byte ch in this.m_room_key) rooms += (char)ch;
+			string roomKey = string.Empty;
+			foreach(byte ch in this.m_room_key) roomKey += (char)ch;
 			
-			return rooms;
+			return roomKey;
 		}
 		
 		public override byte[] GetBytes()
@@ -617,22 +616,22 @@ namespace RUDP
 			byte[] baseBytes = base.GetBytes();
 			int baseLen = baseBytes.Length;
 
-			int sendXluuidLen = m_first_xluuid.mUUID.Length;
+			int firstXluuidLen = m_first_xluuid.mUUID.Length;
 			int memberLen = 	sizeof(Byte) * 3;
 			int enemyNumLen = m_enemynum.Length;
 			
-			int resultLen = baseLen + sendXluuidLen + memberLen +enemyNumLen;
+			int resultLen = baseLen + firstXluuidLen + memberLen +enemyNumLen;
 			
 			byte[] resultBytes	 = new byte[resultLen];
 			
 			Array.Copy(baseBytes, 0, resultBytes, 0, baseLen);
-			Array.Copy(m_first_xluuid.mUUID, 0, resultBytes, baseLen,sendXluuidLen);
+			Array.Copy(m_first_xluuid.mUUID, 0, resultBytes, baseLen,firstXluuidLen);
 			
-			resultBytes[baseLen+sendXluuidLen] = this.m_ani_idx;
-			resultBytes[baseLen+sendXluuidLen+1] = this.m_mission;
-			resultBytes[baseLen+sendXluuidLen+2] = this.m_first;
+			resultBytes[baseLen+firstXluuidLen] = this.m_ani_idx;
+			resultBytes[baseLen+firstXluuidLen+1] = this.m_mission;
+			resultBytes[baseLen+firstXluuidLen+2] = this.m_first;
 			
-			Array.Copy(this.m_enemynum, 0, resultBytes, baseLen+sendXluuidLen+memberLen, enemyNumLen);
+			Array.Copy(this.m_enemynum, 0, resultBytes, baseLen+firstXluuidLen+memberLen, enemyNumLen);
 			
 			return resultBytes;
 		}
@@ -705,8 +704,8 @@ namespace RUDP
 			int pos = base .SetBytes(Bytes);
 
             this.m_item_index = BitConverter.ToInt32(Bytes, pos);
-            this.m_purchase_type = BitConverter.ToInt32(Bytes, pos + 4);
-			return pos + 4 + 4 ;
+            this.m_purchase_type = BitConverter.ToInt32(Bytes, pos + PRE_ITEM_INDEX_SIZE);
+			return pos + PRE_ITEM_INDEX_SIZE + PRE_PURCHASE_TYPE_SIZE;
 		}
 
 		public override int SizeOf()
@@ -827,16 +826,16 @@ namespace RUDP
 		}
 		
 		/// <summary>
-		/// The second block begins right after the first block's 3 base numbers; the player_id_0
+		/// The second block begins right after the first block's 3 base numbers; the player_id
 		/// buffer is reused for it.
 		/// </summary>
 		public override int SetBytes(byte[] Bytes)
 		{
 			int pos = base .SetBytes(Bytes);
 			
-			byte[] player_id_0 = new byte[XLUUID.XLUUID_SHA1_SIZE];
-			Array.Copy (Bytes, pos, player_id_0, 0, XLUUID.XLUUID_SHA1_SIZE);
-			this.m_player_id_0 = new XLUUID(player_id_0);
+			byte[] player_id = new byte[XLUUID.XLUUID_SHA1_SIZE];
+			Array.Copy (Bytes, pos, player_id, 0, XLUUID.XLUUID_SHA1_SIZE);
+			this.m_player_id_0 = new XLUUID(player_id);
 			
 			pos += XLUUID.XLUUID_SHA1_SIZE;
 			
@@ -850,9 +849,9 @@ namespace RUDP
 
 
 
-			player_id_0 = new byte[XLUUID.XLUUID_SHA1_SIZE];
-			Array.Copy (Bytes, pos, player_id_0, 0, XLUUID.XLUUID_SHA1_SIZE);
-			this.m_player_id_1 = new XLUUID(player_id_0);
+			player_id = new byte[XLUUID.XLUUID_SHA1_SIZE];
+			Array.Copy (Bytes, pos, player_id, 0, XLUUID.XLUUID_SHA1_SIZE);
+			this.m_player_id_1 = new XLUUID(player_id);
 
 			pos += XLUUID.XLUUID_SHA1_SIZE;
 			
