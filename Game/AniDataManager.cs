@@ -86,13 +86,13 @@ public class AniDataManager
 				string spriteName = str[j++];
 				
 				int idx = 0;
-				if(!int.TryParse((string)str[j++], out idx))
+				if(!int.TryParse(str[j++], out idx))
 				{
 					
 				}
 				
 				int frame = 0;
-				if(!int.TryParse((string)str[j++], out frame))
+				if(!int.TryParse(str[j++], out frame))
 				{
 					
 				}
@@ -135,11 +135,11 @@ public class AniDataManager
 	{
 		List<Dictionary<string, List<SprData>>> list = mSprDic[type];
 		Dictionary<string, List<SprData>> data = list[0];
-		List<SprData> list2 = data[aniName];
+		List<SprData> sprList = data[aniName];
 
-		if(list2[0] != null)
+		if(sprList[0] != null)
 		{
-			return list2[0];
+			return sprList[0];
 		}
 		
 		return null;

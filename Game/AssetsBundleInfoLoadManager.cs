@@ -31,11 +31,11 @@ public class AssetsBundleInfoLoadManager
 			// Each row is "name#number"; the number must parse as an int or int.Parse throws.
 			string[] upnStrSplitArray = str.Split('#');
 			
-			string index = upnStrSplitArray[idx++];
+			string name = upnStrSplitArray[idx++];
 			
-			int upnIndex = int.Parse(upnStrSplitArray[idx++]);
+			int version = int.Parse(upnStrSplitArray[idx++]);
 			
-			AssetsBundleInfoData upnData = new AssetsBundleInfoData(index, upnIndex);
+			AssetsBundleInfoData upnData = new AssetsBundleInfoData(name, version);
 			
 			assetsBundleList.Add(upnData);
 		}

@@ -26,12 +26,12 @@ public class CharacterData
 		mCharType = CharacterType.NONE;
 	}
 
-	public CharacterData(string index, string att, CharacterType type, string intro, string winner,
+	public CharacterData(string index, string name, CharacterType type, string intro, string winner,
 	                     string resultWin, string resultLose, string coachAtt, string coachDef,
 	                     string coachPlayName, string coachPlayDesc, float winBonusRankPoint,
 	                     float winBonusCoin, int attackTime, int defenceTime)
 	{
-		mName = att;
+		mName = name;
 		mInfo = intro;
 		mCharType = type;
 		WinBonusRankPoint = winBonusRankPoint;

@@ -39,7 +39,7 @@ public class CharacterLoadManager
 
 			string index = upnStrSplitArray[idx++];
 			
-			string att = upnStrSplitArray[idx++];
+			string name = upnStrSplitArray[idx++];
 			// The third field is the character type; the first two are kept only as strings.
 			CharacterType type = (CharacterType)System.Enum.Parse(typeof(CharacterType), upnStrSplitArray[idx++]);
 			string intro = upnStrSplitArray[idx++];
@@ -67,7 +67,7 @@ public class CharacterLoadManager
 			int defenceTime = defenceTimeS.Equals("null") ? 0 : int.Parse(defenceTimeS);
 
 			CharacterData data = new CharacterData(index, 
-			                                       att, 
+			                                       name, 
 			                                       type, 
 			                                       intro, 
 			                                       winner, 
@@ -94,8 +94,7 @@ public class CharacterLoadManager
 		}
 		catch(System.Collections.Generic.KeyNotFoundException)
 		{
-			CharacterData data = new CharacterData();
-			return data;
+			return new CharacterData();
 		}
 	}
 

@@ -37,12 +37,12 @@ public class GameInfoLoadManager
 			string[] upnStrSplitArray = str.Split('#');
 			
 			string index = upnStrSplitArray[idx++];
-			int upnIndex = int.Parse(upnStrSplitArray[idx++]);
+			int bonusCoin = int.Parse(upnStrSplitArray[idx++]);
 			string img = upnStrSplitArray[idx++];
 			string desc = upnStrSplitArray[idx++];
 			string com = upnStrSplitArray[idx++];
 			
-			MissionBonusData upnData = new MissionBonusData(index, img, upnIndex, desc,com);
+			MissionBonusData upnData = new MissionBonusData(index, img, bonusCoin, desc,com);
 			missionList.Add(upnData);
 			Util.missionList.Add(index);
 		}

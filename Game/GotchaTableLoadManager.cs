@@ -40,14 +40,14 @@ public class GotchaTableLoadManager
 			JSONNode d = data[i];
 			int index = d["Index"].AsInt;
 			int refIdx = d["ReferenceIndex"].AsInt;
-			int am = d["Amount"].AsInt;
+			int amount = d["Amount"].AsInt;
 			GotchaData g = new GotchaData();
 			g.index = index;
 			g.refIdx = refIdx;
-			g.amount = am;
+			g.amount = amount;
 			// The text is built once at load time in the current language, so a later language
 			// change shows only after a reload.
-			g.info = infoText(refIdx,am);
+			g.info = infoText(refIdx,amount);
 			GotchaDictionary.Add(index, g);
 		}
 	}

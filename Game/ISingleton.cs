@@ -20,8 +20,7 @@ public abstract class ISingleton<T> : MonoBehaviour where T : MonoBehaviour
             {
                 return default(T);
             }
-            object obj = ISingleton<T>._syncobj;
-            lock (obj)
+            lock (ISingleton<T>._syncobj)
             {
                 if (ISingleton<T>._instance == null)
                 {

@@ -173,6 +173,6 @@ public class ShopItemLoadManager
 
     public void SetPurchaseJsonString(string jsonString)
     {
-            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(jsonString);
+            SimpleJSON.JSON.Parse(jsonString);
     }
 }

@@ -119,14 +119,14 @@ public class SpecialItemLoadManager
     {
         int count = limitItemList.Count;
         int chkIndex = (int)charType;
-        int sClass = 0;
+        int charIndex = 0;
 
         for (int i = 0; i < count; i++)
         {
             // The last two digits are 1-based. 105 matches character value 4.
-            sClass = limitItemList[i] % 100 - 1;
+            charIndex = limitItemList[i] % 100 - 1;
 
-            if(sClass == chkIndex)
+            if(charIndex == chkIndex)
             {
                 return true;
             }

@@ -36,13 +36,13 @@ public class UIDataManager
 
     private void _SplitData(ArrayList arrList)
     {
-        int lengthInt = 0;
+        int lineIndex = 0;
         string uiNameString = string.Empty;
         foreach (string _data in arrList)
         {
             // Entries alternate: an even position holds the table key, and the next odd position
-            // holds "name#width#height" for that key.
-            if (lengthInt % 2 == 0)
+            // holds "name#x#y" for that key.
+            if (lineIndex % 2 == 0)
             {
                 uiNameString = _data;
             }
@@ -52,22 +52,21 @@ public class UIDataManager
                 string nameString = uidataArray[0];
                 // float.Parse throws on a malformed number, and fewer than three '#' fields throws
                 // on indexing.
-                float widthFloat = float.Parse(uidataArray[1]);
-                float heigthFloat = float.Parse(uidataArray[2]);
-                Vector2 vec = new Vector2(widthFloat, heigthFloat);
+                float xFloat = float.Parse(uidataArray[1]);
+                float yFloat = float.Parse(uidataArray[2]);
+                Vector2 vec = new Vector2(xFloat, yFloat);
 
                 UIData uiData = new UIData(nameString, vec);
                 // Hashtable.Add throws if the same key appears twice.
                 uiDataHs.Add(uiNameString, uiData);
             }
-            lengthInt++;
+            lineIndex++;
         }
     }
 
     string _MakePath(string sceneName)
     {
-        string pathString = Application.dataPath + "/Data_src/Data/Ui/" + sceneName + ".bsd";
-        return pathString;
+        return Application.dataPath + "/Data_src/Data/Ui/" + sceneName + ".bsd";
     }
 
     public UIData getUIData(string keyName)

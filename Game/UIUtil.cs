@@ -23,12 +23,12 @@ public class UIUtil  {
 
 	// 가로 비율
 	public static float GetFScaleW() {
-		return (float)Screen.width / screenWidth;
+		return Screen.width / screenWidth;
 	}
 
 	// 세로 비율
 	public static float GetFScaleH() {
-		return (float)Screen.height / screenHeight;
+		return Screen.height / screenHeight;
 	}
 	
 	// 디폴트 스크린 비율
@@ -38,7 +38,7 @@ public class UIUtil  {
 
 	// 현재 디바이스 스크린 비율
 	public static float GetCurrentScreenRatio() {
-		return (float)Screen.width / (float)Screen.height;
+		return (float)Screen.width / Screen.height;
 	}
 	
 	public static Vector3 FixVec(Vector3 vec, float ratio) {
@@ -73,11 +73,11 @@ public class UIUtil  {
 
 	public static Color MakeRandomColor() {
 		int tempRanNum = Random.Range (0, fireworkColor.Length);
-		float[] texture = fireworkColor[tempRanNum];
+		float[] rgb = fireworkColor[tempRanNum];
 		
-		float tempR = texture[0] / 255.0f;
-		float tempG = texture[1] / 255.0f;
-		float tempB = texture[2] / 255.0f;
+		float tempR = rgb[0] / 255.0f;
+		float tempG = rgb[1] / 255.0f;
+		float tempB = rgb[2] / 255.0f;
 		
 		return new Color (tempR, tempG, tempB);
 	}
@@ -117,7 +117,7 @@ public class UIUtil  {
 	                                     string tag, int statusCode, string jsonString) {
 
 		PopupErrorMessage errorPopup = MakePopup<PopupErrorMessage>(trans).GetComponent<PopupErrorMessage>();		
-		if(statusCode == 17) {
+		if(statusCode == (int)Global.ErrorCode.NOT_ENOUGH_CASH) {
 			errorPopup.SetObject(TextLoadManager.GetInstance().LocaleText ("~needmorecash"));
 		} else {
 			errorPopup.SetObject("Error : " + statusCode.ToString());

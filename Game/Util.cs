@@ -183,7 +183,7 @@ public class Util {
 
 	/* PlayerPrefs.SetString 함수로 넣어줄 현재 타임스탬프 */
 	public static long GetCurrentTimeStamp() {
-		return (long)(DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
+		return (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
 	}
 
 
@@ -232,10 +232,10 @@ public class Util {
 	
 	public static AudioSource PlaySoundLoopEffect(string loadPath) {
 		if (SettingManager.GetInstance().IsSoundEffect) {
-			AudioListener isActive = GameObject.FindObjectOfType(typeof(AudioListener)) as AudioListener;
+			AudioListener listener = GameObject.FindObjectOfType(typeof(AudioListener)) as AudioListener;
 			
-			if (isActive != null) {
-				AudioSource source = isActive.gameObject.AddComponent<AudioSource>() as AudioSource;
+			if (listener != null) {
+				AudioSource source = listener.gameObject.AddComponent<AudioSource>();
 				
 				AudioClip audioClip = Resources.Load (Util.MakeLoadAudioClipPath(loadPath)) as AudioClip;
 				
@@ -258,10 +258,10 @@ public class Util {
 	public static AudioSource PlaySoundLoop(string loadPath) {
 		SettingManager.GetInstance().CurrentBackgroundPath = loadPath;
 		if (SettingManager.GetInstance().IsSoundBackground) {
-			AudioListener isActive = GameObject.FindObjectOfType(typeof(AudioListener)) as AudioListener;
+			AudioListener listener = GameObject.FindObjectOfType(typeof(AudioListener)) as AudioListener;
 			
-			if (isActive != null) {
-				AudioSource source = isActive.gameObject.AddComponent<AudioSource>() as AudioSource;
+			if (listener != null) {
+				AudioSource source = listener.gameObject.AddComponent<AudioSource>();
 				
 				AudioClip audioClip = Resources.Load (Util.MakeLoadAudioClipPath(loadPath)) as AudioClip;
 				
@@ -309,14 +309,14 @@ public class Util {
 
 	/* 연산 처리 */	
 	public static byte[] IntToBytes(int value) {
-		byte[] flag = new byte[4];
+		byte[] bytes = new byte[4];
 		
-		flag[0] = (byte)((value >> 24) & 0xFF);
-		flag[1] = (byte)((value >> 16) & 0xFF); 
-		flag[2] = (byte)((value >> 8) & 0xFF); 
-		flag[3] = (byte)(value & 0xFF); 
+		bytes[0] = (byte)((value >> 24) & 0xFF);
+		bytes[1] = (byte)((value >> 16) & 0xFF); 
+		bytes[2] = (byte)((value >> 8) & 0xFF); 
+		bytes[3] = (byte)(value & 0xFF); 
 
-		return flag;
+		return bytes;
 	}
 	
 	public static byte[] FloatToBytes(float value) {
@@ -324,21 +324,21 @@ public class Util {
 	}
 	
 	public static byte[] ShortToBytes(short value) {
-		byte[] flag = new byte[2];
+		byte[] bytes = new byte[2];
 		
-		flag[0] = (byte)((value >> 8) & 0xFF); 
-		flag[1] = (byte)(value & 0xFF); 
+		bytes[0] = (byte)((value >> 8) & 0xFF); 
+		bytes[1] = (byte)(value & 0xFF); 
 		
-		return flag;
+		return bytes;
 	}	
 	
 	public static byte[] UShortToBytes(ushort value) {
-		byte[] flag = new byte[2];
+		byte[] bytes = new byte[2];
 		
-		flag[0] = (byte)((value >> 8) & 0xFF); 
-		flag[1] = (byte)(value & 0xFF); 
+		bytes[0] = (byte)((value >> 8) & 0xFF); 
+		bytes[1] = (byte)(value & 0xFF); 
 		
-		return flag;
+		return bytes;
 	}	
 	
 	public static void Swap<T>(ref T obj1, ref T obj2) {

@@ -38,7 +38,6 @@ public class WebNetworkUtil
     /// </summary>
     static IEnumerator tryWithString(string url, string data, MonoBehaviour obj, webNetworkCallback callback, Transform loadingTrans,bool loadingValue)
     {
-        GameObject loading = null;
         
         if (loadingValue)
         {
@@ -124,8 +123,8 @@ public class WebNetworkUtil
         // An empty or null url shows disableObj as the fallback and hides the texture.
         if(!string.IsNullOrEmpty(url))
         {
-            var str = url.Split('/');
-            var filename = str.Last();
+            var segments = url.Split('/');
+            var filename = segments.Last();
             if(File.Exists(Application.temporaryCachePath + "/" + filename))
             {
                 // The texture object stays hidden while its image is swapped, so the old image
@@ -159,8 +158,8 @@ public class WebNetworkUtil
     {
         if (!string.IsNullOrEmpty(url))
         {
-            var str = url.Split('/');
-            var filename = str.Last();
+            var segments = url.Split('/');
+            var filename = segments.Last();
             if (File.Exists(Application.temporaryCachePath + "/" + filename))
             {
                 texture.gameObject.SetActive(false);

@@ -46,8 +46,7 @@ public class mainLogoJS : MonoBehaviour
 
 	public virtual Component FindUtil()
 	{
-		GameObject gameObject = GameObject.Find("UtiObj");
-		return gameObject.GetComponent("Util");
+		return GameObject.Find("UtiObj").GetComponent("Util");
 	}
 
 	public virtual void Main()
